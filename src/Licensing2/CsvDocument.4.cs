@@ -1,0 +1,355 @@
+using System;
+
+using System.Drawing;
+
+using System.Runtime.CompilerServices;
+
+namespace Licensing2
+{
+    internal sealed partial class CsvDocument
+    {
+        internal partial class KeyComposer
+        {
+            /// <summary>
+            /// Builds the first key variant from GetKeyPartA of the four flags. The same flags
+            /// always give the same key, because nothing here adds state beyond the Crc32 reset.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static string BuildPrimaryKey(bool e, bool i, bool j, bool o)
+            {
+                string x;
+                x = GetKeyPartA(e, i, j, o) as string;
+                byte[] keyBytes = ToKeyBytes(x) as byte[];
+                // Crc32 state is reset between deriving the key bytes and the seed bytes, so the
+                // seed depends only on x and not on whatever ToKeyBytes left behind. Moving or
+                // dropping this call can change every key produced.
+                ReinitializeState();
+                byte[] seedBytes = ToSeedBytes(x) as byte[];
+                x = "";
+                // Seed bytes are written before key bytes. Only the first 20 characters survive
+                // the cut below, so swapping the two loops changes which digits end up in the key.
+                for(int index = 0; index < seedBytes.Length; index++)
+                {
+                    x = ConcatStrings(x, seedBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9826))) as string;
+                }
+                for(int index = 0; index < keyBytes.Length; index++)
+                {
+                    x = ConcatStrings(x, keyBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9834))) as string;
+                }
+                // Substring throws ArgumentOutOfRangeException if the formatted bytes give fewer
+                // than 20 characters. Nothing in this method catches it, so it reaches the caller.
+                x = SubstringOf(x, 0, 20) as string;
+                // There are nine slots: five four-character groups with four separators between
+                // them. The 20 characters are cut at offsets 0, 4, 8, 12 and 16, so the result is
+                // 20 characters plus the four separators.
+                string[] segments = new string[9];
+                segments[0] = SubstringOf(x, 0, 4) as string;
+                segments[1] = StringTable.Messages.FSDrTtM2cR(9842);
+                segments[2] = SubstringOf(x, 4, 4) as string;
+                segments[3] = StringTable.Messages.FSDrTtM2cR(9848);
+                segments[4] = SubstringOf(x, 8, 4) as string;
+                segments[5] = StringTable.Messages.FSDrTtM2cR(9854);
+                segments[6] = SubstringOf(x, 12, 4) as string;
+                segments[7] = StringTable.Messages.FSDrTtM2cR(9860);
+                segments[8] = SubstringOf(x, 16, 4) as string;
+                x = JoinSegments(segments) as string;
+                return x;
+            }
+            /// <summary>
+            /// Works the same way as BuildPrimaryKey, but starts from GetKeyPartB. Only that source
+            /// string and the format and separator strings differ.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static string BuildSecondaryKey(bool e, bool i, bool j, bool o)
+            {
+                string x;
+                x = GetKeyPartB(e, i, j, o) as string;
+                byte[] keyBytes = ToKeyBytes(x) as byte[];
+                ReinitializeState();
+                byte[] seedBytes = ToSeedBytes(x) as byte[];
+                x = "";
+                for(int index = 0; index < seedBytes.Length; index++)
+                {
+                    x = ConcatStrings(x, seedBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9866))) as string;
+                }
+                for(int index = 0; index < keyBytes.Length; index++)
+                {
+                    x = ConcatStrings(x, keyBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9874))) as string;
+                }
+                x = SubstringOf(x, 0, 20) as string;
+                string[] segments = new string[9];
+                segments[0] = x.Substring(0, 4);
+                segments[1] = StringTable.Messages.FSDrTtM2cR(9882);
+                segments[2] = SubstringOf(x, 4, 4) as string;
+                segments[3] = StringTable.Messages.FSDrTtM2cR(9888);
+                segments[4] = SubstringOf(x, 8, 4) as string;
+                segments[5] = StringTable.Messages.FSDrTtM2cR(9894);
+                segments[6] = SubstringOf(x, 12, 4) as string;
+                segments[7] = StringTable.Messages.FSDrTtM2cR(9900);
+                segments[8] = SubstringOf(x, 16, 4) as string;
+                x = JoinSegments(segments) as string;
+                return x;
+            }
+            /// <summary>
+            /// Works the same way as BuildPrimaryKey, but starts from GetKeyPartF.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static string BuildTertiaryKey(bool e, bool i, bool j, bool o)
+            {
+                string x;
+                x = GetKeyPartF(e, i, j, o) as string;
+                byte[] keyBytes = ToKeyBytes(x) as byte[];
+                ReinitializeState();
+                byte[] seedBytes = ToSeedBytes(x) as byte[];
+                x = "";
+                for(int index = 0; index < seedBytes.Length; index++)
+                {
+                    x = ConcatStrings(x, seedBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9906))) as string;
+                }
+                for(int index = 0; index < keyBytes.Length; index++)
+                {
+                    x = ConcatStrings(x, keyBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9914))) as string;
+                }
+                x = SubstringOf(x, 0, 20) as string;
+                string[] segments = new string[9];
+                segments[0] = SubstringOf(x, 0, 4) as string;
+                segments[1] = StringTable.Messages.FSDrTtM2cR(9922);
+                segments[2] = SubstringOf(x, 4, 4) as string;
+                segments[3] = StringTable.Messages.FSDrTtM2cR(9928);
+                segments[4] = SubstringOf(x, 8, 4) as string;
+                segments[5] = StringTable.Messages.FSDrTtM2cR(9934);
+                segments[6] = SubstringOf(x, 12, 4) as string;
+                segments[7] = StringTable.Messages.FSDrTtM2cR(9940);
+                segments[8] = SubstringOf(x, 16, 4) as string;
+                x = JoinSegments(segments) as string;
+                return x;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private KeyComposer()
+            {
+                InitializeDiagnostics();
+                InitializeInstance(this);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public static string ColorToHex(System.Drawing.Color e)
+            {
+                // The three parts are joined with no separator. HexToColor can read the result
+                // back only if each component formats to exactly three characters.
+                return (string)JoinThreeStrings(e.R.ToString(StringTable.Messages.FSDrTtM2cR(9946)), e.G.ToString(StringTable.Messages.FSDrTtM2cR(9954)), e.B.ToString(StringTable.Messages.FSDrTtM2cR(9962)));
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public static System.Drawing.Color HexToColor(string e)
+            {
+                // The input must hold at least nine characters, or Substring throws. Each
+                // three-character slice is parsed as a decimal byte, so "255128000" gives R=255,
+                // G=128, B=0. A slice above 255 throws OverflowException, and a slice that is not
+                // a number throws FormatException.
+                return MakeColor(ToByteValue(SubstringOf(e, 0, 3)), ToByteValue(SubstringOf(e, 3, 3)), ToByteValue(SubstringOf(e, 6, 3)));
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public static void DrawIconOrigin(Icon e, Graphics i)
+            {
+                // Draws the icon with its upper-left corner at (0, 0) of the Graphics surface. Any
+                // transform already set on the Graphics still applies.
+                DrawIconInternal(i, e, 0, 0);
+            }
+            /// <summary>
+            /// Returns the one cached key and computes it at most once. A failed attempt stores the
+            /// fallback string, and a later call returns that value without retrying.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public static string DecodeCachedValue()
+            {
+                // An empty CachedValue means the key has not been computed yet. The static
+                // constructor sets it to "" rather than leaving it null, so this length check does
+                // not throw on the first call.
+                if(GetStringLength(CachedValue) > 0)
+                {
+                    return CachedValue;
+                }
+                try
+                {
+                    // The flags are fixed here, so the cached key always comes from the same flag
+                    // combination, whatever flags the other builders are given.
+                    string key = (string) GetKeyPartE(true, true, true, false);
+                    // Unlike the three builders, this one takes its hash bytes from ToHashBytes
+                    // rather than ToKeyBytes.
+                    byte[] hashBytes = ToHashBytes(key) as byte[];
+                    ReinitializeState();
+                    byte[] seedBytes = ToSeedBytes(key) as byte[];
+                    key = "";
+                    for(int index = 0; index < seedBytes.Length; index++)
+                    {
+                        key = ConcatStrings(key, seedBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9970))) as string;
+                    }
+                    for(int index = 0; index < hashBytes.Length; index++)
+                    {
+                        key = ConcatStrings(key, hashBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9978))) as string;
+                    }
+                    key = SubstringOf(key, 0, 20) as string;
+                    string[] segments = new string[9];
+                    segments[0] = SubstringOf(key, 0, 4) as string;
+                    segments[1] = StringTable.Messages.FSDrTtM2cR(9986);
+                    segments[2] = SubstringOf(key, 4, 4) as string;
+                    segments[3] = StringTable.Messages.FSDrTtM2cR(9992);
+                    segments[4] = SubstringOf(key, 8, 4) as string;
+                    segments[5] = StringTable.Messages.FSDrTtM2cR(9998);
+                    segments[6] = SubstringOf(key, 12, 4) as string;
+                    segments[7] = StringTable.Messages.FSDrTtM2cR(10004);
+                    segments[8] = SubstringOf(key, 16, 4) as string;
+                    key = JoinSegments(segments) as string;
+                    CachedValue = key;
+                }
+                catch
+                {
+                    // Any exception in the block above, including a result shorter than 20
+                    // characters, replaces the cache with this fixed string.
+                    CachedValue = StringTable.Messages.FSDrTtM2cR(10010);
+                }
+                return CachedValue;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            static KeyComposer()
+            {
+                // Runs before the first use of any static member, so CachedValue and the flags are
+                // set before DecodeCachedValue reads them.
+                InitializeDiagnostics();
+                CachedValue = "";
+                mRYWlivg7e = true;
+                IsLoaded = true;
+                IsEnabled2 = true;
+                IsEnabled = false;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object ToHashBytes(object e)
+            {
+                return CsvDocument.ComputeHashBytes((string) e);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static void ReinitializeState()
+            {
+                CsvDocument.Crc32.ResetToDefault();
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object ToSeedBytes(object e)
+            {
+                return CsvDocument.Crc32.DecryptToBytes((string) e);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object ConcatStrings(object e, object i)
+            {
+                return string.Concat((string) e, (string) i);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object SubstringOf(object e, int i, int j)
+            {
+                // The casts and Substring throw on a non-string or an out-of-range window. This
+                // helper does not clamp the window.
+                return ((string) e).Substring(i, j);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object JoinSegments(object e)
+            {
+                // string.Concat treats null elements as empty, so an unset slot would just shorten
+                // the key instead of throwing.
+                return string.Concat((string[]) e);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static bool AlwaysTrue()
+            {
+                return true;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static bool AlwaysFalse()
+            {
+                return false;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object GetKeyPartA(bool e, bool i, bool j, bool o)
+            {
+                return CsvDocument.BuildAlternateFlagString(e, i, j, o);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object GetKeyPartB(bool e, bool i, bool j, bool o)
+            {
+                return CsvDocument.BuildPlainKey(e, i, j, o);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object GetKeyPartC(bool e, bool i, bool j, bool o)
+            {
+                return CsvDocument.BuildMd5Token(e, i, j, o);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object GetKeyPartD(bool e, bool i, bool j, bool o)
+            {
+                return CsvDocument.BuildMd5Signature(e, i, j, o);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object GetKeyPartE(bool e, bool i, bool j, bool o)
+            {
+                return CsvDocument.BuildFlagString(e, i, j, o);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object ToKeyBytes(object e)
+            {
+                return CsvDocument.ComputeHashAndWipe((string) e);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object GetKeyPartF(bool e, bool i, bool j, bool o)
+            {
+                return CsvDocument.BuildSeedText(e, i, j, o);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static void InitializeDiagnostics()
+            {
+                Entropy.NoOpPlaceholder.DoNothing();
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static object JoinThreeStrings(object e, object i, object j)
+            {
+                return string.Concat((string) e, (string) i, (string) j);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static byte ToByteValue(object e)
+            {
+                // Convert.ToByte(string) returns 0 for null and throws on text outside 0 to 255.
+                return System.Convert.ToByte((string) e);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static System.Drawing.Color MakeColor(int e, int i, int j)
+            {
+                // Color.FromArgb with three arguments gives an opaque colour (alpha 255). Each
+                // argument must be in 0 to 255, or ArgumentException is thrown.
+                return System.Drawing.Color.FromArgb(e, i, j);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static void DrawIconInternal(object e, object i, int j, int o)
+            {
+                ((System.Drawing.Graphics) e).DrawIcon((System.Drawing.Icon) i, j, o);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal static int GetStringLength(object e)
+            {
+                // A null argument throws NullReferenceException here, so callers must keep the
+                // value non-null.
+                return ((string) e).Length;
+            }
+        }
+        internal partial class CustomRsa : System.Security.Cryptography.RSA
+        {
+            private const int FormatOne = 1;
+            private const int FormatTwo = 2;
+            private static byte[] TagPrefixA;
+            private static byte[] TagPrefixB;
+            private int keySize;
+            private CsvDocument.BigNumber primeP;
+            private CsvDocument.BigNumber primeQ;
+            private CsvDocument.BigNumber expDP;
+            private CsvDocument.BigNumber expDQ;
+            private CsvDocument.BigNumber coeffQInv;
+            private CsvDocument.BigNumber dq;
+            private CsvDocument.BigNumber modulusN;
+            private CsvDocument.BigNumber cachedKey;
+        }
+    }
+}

@@ -1,0 +1,354 @@
+using System;
+using System.Text;
+using System.IO;
+using System.Security.Cryptography;
+
+namespace Licensing2
+{
+    internal sealed partial class CsvDocument
+    {
+        internal sealed partial class KeyGenerator
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void RestoreKey(string e)
+            {
+                RNGCryptoServiceProvider i;
+                int j;
+                int o;
+                string x;
+                string[] y;
+                try
+                {
+                    // Input is trimmed first, so a key padded with spaces or a newline still
+                    // matches the 32 and 96 length checks below.
+                    e = ((string)((System.String)e).Trim());
+                    try
+                    {
+                        // An empty string yields a fresh random 32-byte key and a new RSA
+                        // provider, and leaves the object marked not initialized.
+                        if (((bool)(((System.String)e) == string.Empty)))
+                        {
+                            i = new RNGCryptoServiceProvider();
+                            shyuZ0Ur78 = new byte[32];
+                            i.GetBytes(shyuZ0Ur78);
+                            rsaProvider = new CsvDocument.CustomRsa();
+                            isInitialized = false;
+                            return;
+                        }
+                        // A 32-character string is taken as raw key bytes. Each char is cast to
+                        // byte, so only its low 8 bits survive. The RSA provider and the
+                        // initialized flag are left as they were.
+                        if (((bool)(((System.String)e).Length == 32)))
+                        {
+                            shyuZ0Ur78 = new byte[32];
+                            for (j = 0; ((bool)(j < 32)); j++)
+                            {
+                                shyuZ0Ur78[j] = ((byte)((char[])((System.String)e).ToCharArray())[j]);
+                            }
+                            return;
+                        }
+                        // A 96-character string is 32 groups of three decimal digits, e.g. "065"
+                        // becomes 65. A group above 255 or with non-digits makes Convert.ToByte
+                        // throw, which lands in the random-key fallback below.
+                        if (((bool)(((System.String)e).Length == 96)))
+                        {
+                            shyuZ0Ur78 = new byte[32];
+                            for (o = 0; ((bool)(o < 32)); o++)
+                            {
+                                shyuZ0Ur78[o] = ((byte)(System.Convert.ToByte(((string)((System.String)e).Substring((int)(o * 3), 3)))));
+                            }
+                            // Only this format marks the key as initialized.
+                            isInitialized = true;
+                            return;
+                        }
+                        // Any other input must be "base64 key|RSA XML". A missing '|' makes y[1]
+                        // throw, and bad base64 throws too; both land in the fallback.
+                        isInitialized = false;
+                        x = e;
+                        y = ((string[])((System.String)x).Split(new char[] { '|' }));
+                        shyuZ0Ur78 = ((byte[])(System.Convert.FromBase64String(((System.String)y[0]))));
+                        rsaKeyXml = ((string)(y[1]));
+                        rsaProvider = new CsvDocument.CustomRsa();
+                        GetRsaProvider().FromXmlString(((string)rsaKeyXml));
+                        // If the stored XML differs in length from the public-only export, it is
+                        // taken to carry private parts and is replaced by the full export. This
+                        // keeps SaveToFile and ToString writing a consistent private key.
+                        if (((bool)(rsaKeyXml.Length != GetRsaProvider().ToXmlString(false).Length)))
+                        {
+                            rsaKeyXml = ((string)(GetRsaProvider().ToXmlString(true)));
+                        }
+                    } catch
+                    {
+                        i = new RNGCryptoServiceProvider();
+                        shyuZ0Ur78 = new byte[32];
+                        i.GetBytes(shyuZ0Ur78);
+                        rsaProvider = new CsvDocument.CustomRsa();
+                        rsaProvider.FromXmlString(((string)rsaKeyXml));
+                        isInitialized = false;
+                    }
+                } catch
+                {
+                }
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void SaveToFile(string e)
+            {
+                try
+                {
+                    using (StreamWriter i = new StreamWriter(((string)(e))))
+                    {
+                        i.Write(((string)(System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.FSDrTtM2cR((int)11408) + rsaKeyXml)));
+                    }
+                } catch
+                {
+                }
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public override string ToString()
+            {
+                return (string)((System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.FSDrTtM2cR((int)11414) + rsaKeyXml));
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public string ExportPublicKey()
+            {
+                try
+                {
+                    return (string)(System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.FSDrTtM2cR((int)11420) + GetRsaProvider().ToXmlString(false));
+                } catch
+                {
+                    return (string)(System.Convert.ToBase64String(((byte[])shyuZ0Ur78)));
+                }
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public byte[] GetKeyBytes()
+            {
+                return shyuZ0Ur78;
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void SetKeyBytes(byte[] e)
+            {
+                shyuZ0Ur78 = e;
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public bool GetIsInitialized()
+            {
+                return (bool)isInitialized;
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void SetIsInitialized(bool e)
+            {
+                isInitialized = e;
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            private static byte[] ReadFileBytes(string e)
+            {
+                try
+                {
+                    byte[] i = null;
+                    FileStream j = File.Open(((string)(e)), FileMode.Open, FileAccess.Read, FileShare.Read);
+                    try
+                    {
+                        i = new byte[j.Length];
+                        j.Read(((byte[])(i)), (int)0, (int)i.Length);
+                    } finally
+                    {
+                        j.Close();
+                    }
+                    return (byte[])i;
+                } catch
+                {
+                    return new byte[0];
+                }
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public KeyGenerator(CsvDocument.CustomRsa e)
+            {
+                // These defaults keep ToString and SaveToFile from hitting null before a key is
+                // restored.
+                rsaKeyXml = "";
+                shyuZ0Ur78 = new byte[0];
+                try
+                {
+                    if (e == null)
+                        throw new ArgumentNullException(Licensing2.StringTable.Messages.FSDrTtM2cR((int)11426));
+                    SetRsaProvider(((CsvDocument.CustomRsa)(e)));
+                    isInitialized = false;
+                } catch
+                {
+                }
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public CsvDocument.CustomRsa GetRsaProvider()
+            {
+                try
+                {
+                    if (((bool)(rsaProvider == null)))
+                    {
+                        rsaProvider = new CsvDocument.CustomRsa();
+                    }
+                } catch
+                {
+                }
+                return rsaProvider;
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void SetRsaProvider(CsvDocument.CustomRsa e)
+            {
+                rsaProvider = e;
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal static byte[] ComputeSignature(CsvDocument.CustomRsa e, byte[] i)
+            {
+                try
+                {
+                    return (byte[])e.W2eWYmitCa(((byte[])(i)), ((System.Security.Cryptography.HashAlgorithm)(HashAlgorithm.Create(((string)(Licensing2.StringTable.Messages.FSDrTtM2cR((int)11436)))))));
+                } catch
+                {
+                    return new byte[0];
+                }
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal static bool VerifySignature(CsvDocument.CustomRsa e, byte[] i, byte[] j)
+            {
+                try
+                {
+                    return (bool)e.VerifyHashSignature(((byte[])(i)), ((System.Security.Cryptography.HashAlgorithm)(HashAlgorithm.Create(((string)(Licensing2.StringTable.Messages.FSDrTtM2cR((int)11446)))))), ((byte[])(j)));
+                } catch
+                {
+                    return false;
+                }
+            }
+        }
+        internal sealed partial class Crc32
+        {
+            public const int TableSize = 256;
+            [System.CLSCompliant(false)]
+            public const uint DefaultPolynomial = 3988292384u;
+            private static uint[] crcTable;
+            private static uint generatorPolynomial;
+            /// <summary>
+            /// The table is built once. After that, SetPolynomial returns early and the polynomial
+            /// can no longer change for the life of the process.
+            /// </summary>
+            private static bool tableReady;
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            private Crc32()
+            {
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            static Crc32()
+            {
+                // The table is allocated here but stays zero until SetPolynomial runs.
+                // ComputeChecksum refuses to run before then.
+                crcTable = new uint[TableSize];
+                generatorPolynomial = (uint)DefaultPolynomial;
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public static bool GetTableReady()
+            {
+                return (bool)tableReady;
+            }
+            [System.CLSCompliant(false)]
+            public static uint CurrentPolynomial
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get
+                {
+                    return (uint)generatorPolynomial;
+                }
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            [System.CLSCompliant(false)]
+            public static void SetPolynomial(uint e)
+            {
+                uint i;
+                uint j;
+                uint o;
+                // A later call with a different polynomial is silently ignored once the table
+                // exists.
+                if ((bool)tableReady)
+                {
+                    return;
+                }
+                generatorPolynomial = (uint)e;
+                for (i = 0u; i < 256u; i++)
+                {
+                    o = i;
+                    // Reflected table build: eight shifts per entry, XOR-ing in the polynomial
+                    // when the low bit is set. With the default polynomial, entry 1 becomes
+                    // 0x77073096.
+                    for (j = 8u; j > 0u; j--)
+                    {
+                        if ((bool)((o & 1u) == 1u))
+                        {
+                            o = (uint)(o >> 1 ^ generatorPolynomial);
+                        }
+                        else
+                        {
+                            o >>= 1;
+                        }
+                    }
+                    crcTable[i] = (uint)o;
+                }
+                tableReady = (bool)true;
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public static void ProcessBytes(int e)
+            {
+                byte[] i;
+                uint j;
+                i = (byte[])vcpNrBQ5MHOsIO125Vl(e);
+                j = p2II8hQWBpDlVhtqAlJ(i, 0);
+                eG1KPVQTbbqrFeqLZ9O(j);
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public static void SetPolynomialFromLong(long e)
+            {
+                // Keeps only the low 32 bits. For example, 0x1EDB88320 becomes 0xEDB88320.
+                uint i = (uint)(e & 4294967295L);
+                SetPolynomial(((uint)(i)));
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public static void ResetToDefault()
+            {
+                eG1KPVQTbbqrFeqLZ9O(((uint)DefaultPolynomial));
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public static byte[] ComputeChecksum(byte[] e)
+            {
+                byte[] i;
+                uint j;
+                uint x;
+                uint y;
+                // Requires SetPolynomial to have run first, otherwise this throws
+                // InvalidOperationException.
+                if ((bool)tableReady)
+                {
+                    // Start at all ones and invert at the end, as standard CRC-32 does. With the
+                    // default polynomial, "123456789" gives 0xCBF43926.
+                    y = (uint)uint.MaxValue;
+                    // An empty array gives 0. A null array throws NullReferenceException.
+                    for (x = 0u; (bool)(x < (uint)e.Length); x++)
+                    {
+                        y = (uint)(y >> 8 ^ crcTable[(int)((uint)(e[x]) ^ y & 255u)]);
+                    }
+                    j = (uint)(y ^ uint.MaxValue);
+                } else
+                {
+                    throw new System.InvalidOperationException(Licensing2.StringTable.Messages.FSDrTtM2cR((int)11456));
+                }
+                // The four bytes come out in host byte order, which is little-endian on usual
+                // Windows hardware.
+                i = System.BitConverter.GetBytes(((uint)(j)));
+                return (byte[])i;
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public static byte[] DecryptToBytes(string e)
+            {
+                // Encodes with ASCII, so every non-ASCII character becomes '?' before hashing.
+                // Strings that differ only in such characters give the same checksum.
+                return (byte[])ComputeChecksum(((byte[])(System.Text.Encoding.ASCII.GetBytes(((string)(e))))));
+            }
+        }
+    }
+}

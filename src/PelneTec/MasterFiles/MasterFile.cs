@@ -1,0 +1,209 @@
+using LicenseHolder;
+using System.ComponentModel;
+ 
+using System;
+using System.Runtime.CompilerServices;
+ 
+using PelneTec;
+using System.IO;
+using PelneTec.Collections;
+
+namespace PelneTec.MasterFiles
+{
+    /// <summary>
+    /// Definition for the handling of a Metastock master file (not the ascii or Xml output files).
+    /// </summary>
+    [LicenseProvider(typeof(BrowserLicenseProvider))]
+    public abstract class MasterFile
+    {
+        public abstract System.Collections.Generic.IList<Security> Records
+        {
+            get;
+        }
+
+        protected DirectoryInfo directoryInfo;
+        protected FileStream stream;
+        /// <summary>
+        /// Contains all the necessary data (that is, the making of the entire file).
+        /// </summary>
+        protected byte[] data;
+        /// <summary>
+        /// Contains the file header.
+        /// </summary>
+        protected byte[] fileHeader;
+        
+        /// <summary>
+        /// Number of records in the master file.
+        /// </summary>
+        protected ushort records;
+
+        /// <summary>
+        /// Holds the file number of the security associated with this master file.
+        /// </summary>
+        protected ushort fileNumber;
+
+        /// <summary>
+        /// Delete the price files of a security.
+        /// </summary>
+        /// <param name="mr"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void DeletePriceFiles(Security mr)
+        {
+            // A missing file or directory is not treated as an error. If the first delete throws,
+            // the second file is not attempted, and any other exception reaches the caller.
+            try
+            {
+                File.Delete(mr.FileName);
+                File.Delete(mr.MSSmartFileName);
+            }
+            catch (FileNotFoundException)
+            {
+            }
+            catch (DirectoryNotFoundException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Open the Metastock master file <code>masterName</code> for future use.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Open(DirectoryInfo directoryInfo, string masterName)
+        {
+            // Open an existing master file.
+            try
+            {
+                // The path is joined with a literal backslash, so DirectoryName is expected to
+                // have no trailing separator. The access and share modes come from directoryInfo.
+                stream = File.Open(
+                    directoryInfo.DirectoryName + @"\" + masterName,
+                    FileMode.Open,
+                    directoryInfo.FileAccess,
+                    directoryInfo.FileShare);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                // This is necessary when the file contains the ReadOnly attribute.
+                File.SetAttributes(directoryInfo.DirectoryName + @"\" + masterName, FileAttributes.Normal );                
+                // This is a single retry after clearing the attributes. If it fails again, the
+                // exception reaches the caller with the attributes already reset to Normal.
+                stream = File.Open(
+                    directoryInfo.DirectoryName + @"\" + masterName,
+                    FileMode.Open,
+                    directoryInfo.FileAccess,
+                    directoryInfo.FileShare );
+            }
+            
+            return;
+        }
+
+        /// <summary>
+        /// Close the Metastock master file.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Close()
+        {
+            // Open must have succeeded first; otherwise stream is null and this throws
+            // NullReferenceException.
+            stream.Close();
+        }
+
+        /// <summary>
+        /// Returns the number of fields for each record in the data file.
+        /// </summary>
+        /// <param name="periodicity"></param>
+        /// <param name="interval"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected int GetNumberOfDataFields(Periodicity periodicity, Interval interval)
+        {
+            // Daily and longer periodicities always use 7 fields and ignore the interval. Only
+            // intraday data distinguishes tick records (4 fields) from other intervals (8 fields).
+            if (periodicity != Periodicity.Intraday)
+                return 7;
+            if (interval == Interval.Tick)
+                return 4;
+            else
+                return 8;
+        }
+
+        /// <summary>
+        /// Scans for next free file number for a price data file in a certain directory. If no price file
+        /// exists for <code>newFileNumber</code>, that number is returned; otherwise the first free number
+        /// is searched, starting at 1 (or at 256 when <code>newFileNumber</code> is above 255).
+        /// </summary>
+        /// <param name="directoryInfo"></param>
+        /// <param name="newFileNumber"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected ushort GetNextFreeFileNumber(DirectoryInfo directoryInfo, ushort newFileNumber)
+        {
+            ushort firstNonZeroFileNumber = 1;
+            string mwd = ".mwd";
+
+            // Numbers above 255 start the search at 256, so they never take a free slot in the
+            // range 1 to 255.
+            if (newFileNumber > 255)
+            {
+                mwd = ".mwd";
+                firstNonZeroFileNumber = 256;
+            }
+
+            // A number whose F<n>.mwd file does not exist is returned unchanged, without being
+            // checked against the search range below.
+            if (!File.Exists(directoryInfo.DirectoryName + @"\F" + newFileNumber.ToString() + mwd))
+                return newFileNumber;
+
+            // The scan stops at 6000. If every number from the start value up to 6000 already has
+            // a file, the loop ends without a break and the number passed in is returned.
+            for (ushort n = firstNonZeroFileNumber; n <= 6000; n++)
+            {
+                if (n <= 255)
+                    mwd = ".mwd";
+                else
+                    mwd = ".mwd";
+
+                if (File.Exists(directoryInfo.DirectoryName + @"\F" + n.ToString() + mwd))
+                    continue;
+
+                // The first gap wins, so numbers freed by deleted securities are reused before
+                // higher ones.
+                newFileNumber = n;
+                break;
+            }
+            
+            return newFileNumber;
+        }
+
+        /// <summary>
+        /// Override this for implementing the appending of a security to the specific
+        /// master file.
+        /// </summary>
+        /// <param name="name"></param>
+        /// <param name="symbol"></param>
+        /// <param name="periodicity"></param>
+        /// <param name="interval"></param>
+        public abstract Security AppendSecurity(string name, string symbol, Periodicity periodicity, Interval interval);
+
+        /// <summary>
+        /// Override this for implementing the editing of symbol and name of a security in the specific
+        /// master file.
+        /// </summary>
+        public abstract bool ChangeSecurity(int idx, string newSymbol, string newName, ref string errorMsg);
+
+        /// <summary>
+        /// Override for implementing the deletion of a security from the specific master file.
+        /// </summary>
+        /// <param name="masterRec"></param>
+        /// <param name="position"></param>
+        public abstract bool DeleteSecurity(Security masterRec, int position);
+
+        /// <summary>
+        /// Override this for implementing the write first and last date to the specific
+        /// master file.
+        /// </summary>
+        /// <param name="firstDate"></param>
+        /// <param name="lastDate"></param>
+        public abstract void WriteFirstLastDate(MetaLibDate firstDate, MetaLibDate lastDate);
+    }
+}
