@@ -26,7 +26,7 @@ public class FileFunctions {
 	public static ArrayList GetSubFolders(string strRootDir, ArrayList aSubFolders)
 	{
 		// Remove a redundant trailing char
-		if (strRootDir.Substring(strRootDir.Length - 2, 1) == "\\")
+		if (strRootDir.Substring(strRootDir.Length - 1, 1) == "\\")
 			strRootDir = strRootDir.Substring(0, strRootDir.Length - 1);
 
 		FindData fd = new FindData();

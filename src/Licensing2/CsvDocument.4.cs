@@ -342,7 +342,7 @@ namespace Licensing2
             private static byte[] TagPrefixA;
             private static byte[] TagPrefixB;
             private int keySize;
-            private CsvDocument.BigNumber primeP;
+            private CsvDocument.BigNumber XJ0UrtrOJI;
             private CsvDocument.BigNumber primeQ;
             private CsvDocument.BigNumber expDP;
             private CsvDocument.BigNumber expDQ;

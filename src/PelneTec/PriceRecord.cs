@@ -4,7 +4,7 @@ using System.ComponentModel;
 namespace PelneTec
 {
     [LicenseProvider(typeof(LicenseHolder.BrowserLicenseProvider))]
-    public class PriceRecord
+    public class PriceRecord : PriceRecordInterface
     {
         private MetaLibDate mDate;
         private int mTime;

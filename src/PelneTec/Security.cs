@@ -9,7 +9,7 @@ namespace PelneTec
     [Guid("DE2F2392-2FDA-477d-A9B7-208D97CE50FD")]
     [ComVisible(true)]
     [LicenseProvider(typeof(LicenseHolder.BrowserLicenseProvider))]
-    public partial class Security
+    public partial class Security : MasterFiles.MasterRecInterface
     {
         private string fileName;
         private short numberFields;

@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
  
 using PelneTec;
 using System.IO;
-using PelneTec.Collections;
 
 namespace PelneTec.MasterFiles
 {
@@ -173,6 +172,131 @@ namespace PelneTec.MasterFiles
             }
             
             return newFileNumber;
+        }
+
+        /// <summary>
+        /// Makes the security with this price file number the one that WriteFirstLastDate writes.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SelectSecurity(Security security)
+        {
+            fileNumber = FileNumberOf(security);
+        }
+
+        /// <summary>
+        /// The n of a security's F&lt;n&gt;.DAT or F&lt;n&gt;.MWD price file.
+        /// </summary>
+        protected static ushort FileNumberOf(Security security)
+        {
+            return ushort.Parse(FileFunctions.ParseFileName(security.FileName, true).Substring(1));
+        }
+
+        /// <summary>
+        /// The lowest file number from <code>first</code> on that no record of this file uses.
+        /// </summary>
+        protected ushort FirstUnusedFileNumber(ushort first)
+        {
+            ushort n = first;
+            while (System.Linq.Enumerable.Any(Records, s => FileNumberOf(s) == n))
+                n++;
+            return n;
+        }
+
+        /// <summary>
+        /// Reads the whole open file into data, its first record into fileHeader.
+        /// </summary>
+        protected void ReadData(int recordSize)
+        {
+            data = new byte[stream.Length];
+            stream.Position = 0;
+            stream.Read(data, 0, data.Length);
+            fileHeader = new byte[recordSize];
+            Array.Copy(data, fileHeader, Math.Min(recordSize, data.Length));
+        }
+
+        /// <summary>
+        /// Writes data over the whole file.
+        /// </summary>
+        protected void WriteData()
+        {
+            stream.Position = 0;
+            stream.Write(data, 0, data.Length);
+            stream.SetLength(data.Length);
+            stream.Flush();
+        }
+
+        /// <summary>
+        /// Returns data with <code>size</code> bytes removed at <code>offset</code>, or inserted there
+        /// when <code>insert</code> is given.
+        /// </summary>
+        protected static byte[] Splice(byte[] bytes, int offset, int size, byte[] insert)
+        {
+            byte[] result = new byte[bytes.Length - size + (insert == null ? 0 : insert.Length)];
+            Array.Copy(bytes, result, offset);
+            if (insert != null)
+                insert.CopyTo(result, offset);
+            Array.Copy(bytes, offset + size, result, result.Length - (bytes.Length - offset - size), bytes.Length - offset - size);
+            return result;
+        }
+
+        /// <summary>
+        /// A security of this directory with its price file F&lt;n&gt; plus <code>extension</code>.
+        /// </summary>
+        protected Security CreateSecurity(ushort number, string extension, string symbol, string name, Periodicity periodicity, int interval, int numberFields, MetaLibDate startDate, MetaLibDate lastDate)
+        {
+            Security security = new Security();
+            security.FileName = directoryInfo.DirectoryName + @"\F" + number.ToString() + extension;
+            security.Symbol = symbol;
+            security.Name = name;
+            security.Periodicity = periodicity;
+            security.Interval = interval;
+            security.NumberFields = (short)numberFields;
+            security.StartDate = startDate;
+            security.LastDate = lastDate;
+            security.PriceRecFile = new PriceRecordFile(security, directoryInfo.FileAccess, directoryInfo.FileShare);
+            return security;
+        }
+
+        /// <summary>
+        /// Creates the empty price file of a new security, removing any file left at its number.
+        /// </summary>
+        protected void CreatePriceFile(Security security)
+        {
+            DeletePriceFiles(security);
+            security.PriceRecFile.Rewrite(new System.Collections.Generic.List<PriceRecord>());
+            security.PriceRecFile.Close();
+        }
+
+        /// <summary>
+        /// The field bitset of EMASTER and XMASTER for a field count, in the price files' layouts.
+        /// </summary>
+        protected static byte FieldBitset(int numberFields, Periodicity periodicity)
+        {
+            switch (numberFields)
+            {
+                case 4: return 0x99;
+                case 5: return 0x1F;
+                case 6: return 0x3F;
+                case 7: return (byte)(periodicity == Periodicity.Intraday ? 0xBF : 0x7F);
+                default: return 0xFF;
+            }
+        }
+
+        /// <summary>
+        /// ASCII text of a fixed-width field; Security's setters cut it at the first NUL and trim it.
+        /// </summary>
+        protected static string GetText(byte[] bytes, int offset, int length)
+        {
+            return System.Text.Encoding.ASCII.GetString(bytes, offset, length);
+        }
+
+        /// <summary>
+        /// Writes text into a fixed-width field, cut to the field and padded with <code>pad</code>.
+        /// </summary>
+        protected static void PutText(byte[] bytes, int offset, int length, string text, byte pad)
+        {
+            for (int i = 0; i < length; i++)
+                bytes[offset + i] = i < text.Length ? (byte)text[i] : pad;
         }
 
         /// <summary>

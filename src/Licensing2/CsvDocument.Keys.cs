@@ -1,0 +1,100 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace Licensing2
+{
+    internal sealed partial class CsvDocument
+    {
+        internal sealed partial class KeyGenerator
+        {
+            /// <summary>The 32 key bytes.</summary>
+            private byte[] shyuZ0Ur78;
+            private CsvDocument.CustomRsa rsaProvider;
+            private string rsaKeyXml;
+            private bool isInitialized;
+
+            /// <summary>
+            /// Starts with a fresh random key and a new RSA provider, not marked initialized.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public KeyGenerator()
+            {
+                rsaKeyXml = "";
+                RestoreKey("");
+            }
+
+            /// <summary>
+            /// Takes a stored key value, as RestoreKey reads it.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void Initialize(object e)
+            {
+                RestoreKey((string)e);
+            }
+
+            public int Length
+            {
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                get
+                {
+                    return shyuZ0Ur78.Length;
+                }
+            }
+
+            public byte this[int index]
+            {
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                get
+                {
+                    return shyuZ0Ur78[index];
+                }
+            }
+        }
+
+        internal sealed partial class Crc32
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private static void eG1KPVQTbbqrFeqLZ9O(uint e)
+            {
+                SetPolynomial(e);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private static object vcpNrBQ5MHOsIO125Vl(int e)
+            {
+                return BitConverter.GetBytes(e);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private static uint p2II8hQWBpDlVhtqAlJ(byte[] e, int i)
+            {
+                return BitConverter.ToUInt32(e, i);
+            }
+        }
+
+        internal partial class KeyComposer
+        {
+            private static string CachedValue;
+            private static bool mRYWlivg7e;
+            private static bool IsLoaded;
+            private static bool IsEnabled;
+            private static bool IsEnabled2;
+
+            /// <summary>
+            /// Per-instance set-up; no part of this class gives it a body.
+            /// </summary>
+            static partial void InitializeInstance(KeyComposer instance);
+        }
+    }
+}
+
+namespace Licensing2.Entropy
+{
+    internal static class NoOpPlaceholder
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void DoNothing()
+        {
+        }
+    }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace PelneTec.MasterFiles
+{
+    /// <summary>
+    /// The MASTER index file: 53-byte records for the securities in F1.DAT to F255.DAT, the same
+    /// securities as EMASTER describes. Dates are MBF floats.
+    /// </summary>
+    [LicenseProvider(typeof(LicenseHolder.BrowserLicenseProvider))]
+    public class Master : MasterFile
+    {
+        private const int RecordSize = 53;
+        private List<Security> securities = new List<Security>();
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Master(DirectoryInfo directoryInfo)
+        {
+            LicenseManager.Validate(typeof(Master));
+            this.directoryInfo = directoryInfo;
+            Open(directoryInfo, "MASTER");
+            ReadData(RecordSize);
+            records = data[0];
+            for (int i = 0; i < records; i++)
+            {
+                int o = (i + 1) * RecordSize;
+                securities.Add(CreateSecurity(data[o], ".DAT", GetText(data, o + 36, 14), GetText(data, o + 7, 16),
+                    (Periodicity)data[o + 33], BitConverter.ToUInt16(data, o + 34), data[o + 4],
+                    new MetaLibDate(PriceRecordFile.FromMbf(data, o + 25)), new MetaLibDate(PriceRecordFile.FromMbf(data, o + 29))));
+            }
+        }
+
+        public override IList<Security> Records
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return securities; }
+        }
+
+        /// <summary>
+        /// Takes the lowest file number from 1 that no record uses, as EMaster does, and writes only
+        /// the record: EMaster creates the price file.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override Security AppendSecurity(string name, string symbol, Periodicity periodicity, Interval interval)
+        {
+            fileNumber = GetNextFreeFileNumber(directoryInfo, FirstUnusedFileNumber(1));
+            if (fileNumber > 255)
+                throw new InvalidOperationException("MASTER has no free file number.");
+            int fields = GetNumberOfDataFields(periodicity, interval);
+            Security security = CreateSecurity(fileNumber, ".DAT", symbol, name, periodicity, (int)interval, fields, new MetaLibDate(0), new MetaLibDate(0));
+
+            byte[] record = new byte[RecordSize];
+            record[0] = (byte)fileNumber;
+            record[1] = 0x65;
+            record[3] = (byte)(fields * 4);
+            record[4] = (byte)fields;
+            PutText(record, 7, 16, security.Name, (byte)' ');
+            record[33] = (byte)periodicity;
+            BitConverter.GetBytes((ushort)interval).CopyTo(record, 34);
+            PutText(record, 36, 14, security.Symbol, (byte)' ');
+            record[50] = (byte)' ';
+            record[51] = (byte)' ';
+            data = Splice(data, (records + 1) * RecordSize, 0, record);
+            records++;
+            data[0] = (byte)records;
+            data[2] = Math.Max(data[2], (byte)fileNumber);
+            WriteData();
+            securities.Add(security);
+            return security;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override bool ChangeSecurity(int idx, string newSymbol, string newName, ref string errorMsg)
+        {
+            if (idx < 0 || idx >= records || string.IsNullOrEmpty(newSymbol) || string.IsNullOrEmpty(newName))
+            {
+                errorMsg = "The index, symbol or name is not valid.";
+                return false;
+            }
+            int o = (idx + 1) * RecordSize;
+            PutText(data, o + 36, 14, newSymbol, (byte)' ');
+            PutText(data, o + 7, 16, newName, (byte)' ');
+            WriteData();
+            securities[idx].Symbol = newSymbol;
+            securities[idx].Name = newName;
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override bool DeleteSecurity(Security masterRec, int position)
+        {
+            if (position < 0 || position >= records)
+                return false;
+            data = Splice(data, (position + 1) * RecordSize, RecordSize, null);
+            records--;
+            data[0] = (byte)records;
+            WriteData();
+            securities.RemoveAt(position);
+            return true;
+        }
+
+        /// <summary>
+        /// Writes the dates of the record chosen by SelectSecurity or the last AppendSecurity.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void WriteFirstLastDate(MetaLibDate firstDate, MetaLibDate lastDate)
+        {
+            for (int i = 0; i < records; i++)
+            {
+                int o = (i + 1) * RecordSize;
+                if (data[o] != fileNumber)
+                    continue;
+                PriceRecordFile.ToMbf(firstDate.MetaStockDate, data, o + 25);
+                PriceRecordFile.ToMbf(lastDate.MetaStockDate, data, o + 29);
+                WriteData();
+                securities[i].StartDate = firstDate;
+                securities[i].LastDate = lastDate;
+                return;
+            }
+        }
+    }
+}
