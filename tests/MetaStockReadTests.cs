@@ -72,6 +72,20 @@ namespace MetaLib.Tests
         }
 
         [Fact]
+        public void SearchForSecurityLooksInSubDirectoriesWhenAsked()
+        {
+            string root = MetaStockFolder.NewDirectory();
+            string nested = Path.Combine(root, "one", "two");
+            Directory.CreateDirectory(nested);
+            MetaStockFolder.Write(nested, new TestSecurity { FileNumber = 1, Symbol = "DEEP", Name = "Deep Down Ltd" });
+            var lib = new PelneTec.MetaLib();
+
+            Assert.Empty(lib.SearchForSecurity("deep", root, false));
+            Assert.Equal("Deep Down Ltd", lib.SearchForSecurity("deep", root, true).Single().Name);
+            Assert.Equal("DEEP", lib.SearchForSecurity("DEEP DOWN LTD", root, true).Single().Symbol);
+        }
+
+        [Fact]
         public void MbfFloatsFollowTheFormat()
         {
             Assert.Equal(1230115f, PriceRecordFile.FromMbf(new byte[] { 0x18, 0x29, 0x16, 0x95 }, 0));

@@ -18,9 +18,7 @@ namespace PelneTec.MasterFiles
         public EMaster(DirectoryInfo directoryInfo)
         {
             LicenseManager.Validate(typeof(EMaster));
-            this.directoryInfo = directoryInfo;
-            Open(directoryInfo, "EMASTER");
-            ReadData(RecordSize);
+            ReadData(directoryInfo, "EMASTER", RecordSize);
             records = BitConverter.ToUInt16(data, 0);
             for (int i = 0; i < records; i++)
             {
@@ -45,11 +43,10 @@ namespace PelneTec.MasterFiles
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override Security AppendSecurity(string name, string symbol, Periodicity periodicity, Interval interval)
         {
-            fileNumber = GetNextFreeFileNumber(directoryInfo, FirstUnusedFileNumber(1));
+            Security security = NewSecurity(1, ".DAT", name, symbol, periodicity, interval);
             if (fileNumber > 255)
                 throw new InvalidOperationException("EMASTER has no free file number.");
-            int fields = GetNumberOfDataFields(periodicity, interval);
-            Security security = CreateSecurity(fileNumber, ".DAT", symbol, name, periodicity, (int)interval, fields, new MetaLibDate(0), new MetaLibDate(0));
+            int fields = security.NumberFields;
             CreatePriceFile(security);
 
             byte[] record = new byte[RecordSize];
@@ -64,23 +61,18 @@ namespace PelneTec.MasterFiles
             record[60] = (byte)periodicity;
             BitConverter.GetBytes((ushort)interval).CopyTo(record, 62);
             PutText(record, 139, 51, security.Name, 0);
-            data = Splice(data, (records + 1) * RecordSize, 0, record);
-            records++;
+            AddRecord(record, security);
             BitConverter.GetBytes(records).CopyTo(data, 0);
             data[2] = Math.Max(data[2], (byte)fileNumber);
             WriteData();
-            securities.Add(security);
             return security;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool ChangeSecurity(int idx, string newSymbol, string newName, ref string errorMsg)
         {
-            if (idx < 0 || idx >= records || string.IsNullOrEmpty(newSymbol) || string.IsNullOrEmpty(newName))
-            {
-                errorMsg = "The index, symbol or name is not valid.";
+            if (!CanChange(idx, newSymbol, newName, ref errorMsg))
                 return false;
-            }
             int o = (idx + 1) * RecordSize;
             PutText(data, o + 11, 14, newSymbol, 0);
             PutText(data, o + 32, 16, newName, 0);
@@ -94,13 +86,10 @@ namespace PelneTec.MasterFiles
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool DeleteSecurity(Security masterRec, int position)
         {
-            if (position < 0 || position >= records)
+            if (!RemoveRecord(position, RecordSize))
                 return false;
-            data = Splice(data, (position + 1) * RecordSize, RecordSize, null);
-            records--;
             BitConverter.GetBytes(records).CopyTo(data, 0);
             WriteData();
-            securities.RemoveAt(position);
             return true;
         }
 
@@ -110,19 +99,16 @@ namespace PelneTec.MasterFiles
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void WriteFirstLastDate(MetaLibDate firstDate, MetaLibDate lastDate)
         {
-            for (int i = 0; i < records; i++)
-            {
-                int o = (i + 1) * RecordSize;
-                if (data[o + 2] != fileNumber)
-                    continue;
-                BitConverter.GetBytes(firstDate.MetaStockDate).CopyTo(data, o + 64);
-                BitConverter.GetBytes(lastDate.MetaStockDate).CopyTo(data, o + 72);
-                BitConverter.GetBytes(firstDate.MLDateInt).CopyTo(data, o + 126);
-                WriteData();
-                securities[i].StartDate = firstDate;
-                securities[i].LastDate = lastDate;
+            int i = SelectedPosition();
+            if (i < 0)
                 return;
-            }
+            int o = (i + 1) * RecordSize;
+            BitConverter.GetBytes(firstDate.MetaStockDate).CopyTo(data, o + 64);
+            BitConverter.GetBytes(lastDate.MetaStockDate).CopyTo(data, o + 72);
+            BitConverter.GetBytes(firstDate.MLDateInt).CopyTo(data, o + 126);
+            WriteData();
+            securities[i].StartDate = firstDate;
+            securities[i].LastDate = lastDate;
         }
     }
 }

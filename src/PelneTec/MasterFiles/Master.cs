@@ -19,9 +19,7 @@ namespace PelneTec.MasterFiles
         public Master(DirectoryInfo directoryInfo)
         {
             LicenseManager.Validate(typeof(Master));
-            this.directoryInfo = directoryInfo;
-            Open(directoryInfo, "MASTER");
-            ReadData(RecordSize);
+            ReadData(directoryInfo, "MASTER", RecordSize);
             records = data[0];
             for (int i = 0; i < records; i++)
             {
@@ -45,11 +43,10 @@ namespace PelneTec.MasterFiles
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override Security AppendSecurity(string name, string symbol, Periodicity periodicity, Interval interval)
         {
-            fileNumber = GetNextFreeFileNumber(directoryInfo, FirstUnusedFileNumber(1));
+            Security security = NewSecurity(1, ".DAT", name, symbol, periodicity, interval);
             if (fileNumber > 255)
                 throw new InvalidOperationException("MASTER has no free file number.");
-            int fields = GetNumberOfDataFields(periodicity, interval);
-            Security security = CreateSecurity(fileNumber, ".DAT", symbol, name, periodicity, (int)interval, fields, new MetaLibDate(0), new MetaLibDate(0));
+            int fields = security.NumberFields;
 
             byte[] record = new byte[RecordSize];
             record[0] = (byte)fileNumber;
@@ -62,23 +59,18 @@ namespace PelneTec.MasterFiles
             PutText(record, 36, 14, security.Symbol, (byte)' ');
             record[50] = (byte)' ';
             record[51] = (byte)' ';
-            data = Splice(data, (records + 1) * RecordSize, 0, record);
-            records++;
+            AddRecord(record, security);
             data[0] = (byte)records;
             data[2] = Math.Max(data[2], (byte)fileNumber);
             WriteData();
-            securities.Add(security);
             return security;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool ChangeSecurity(int idx, string newSymbol, string newName, ref string errorMsg)
         {
-            if (idx < 0 || idx >= records || string.IsNullOrEmpty(newSymbol) || string.IsNullOrEmpty(newName))
-            {
-                errorMsg = "The index, symbol or name is not valid.";
+            if (!CanChange(idx, newSymbol, newName, ref errorMsg))
                 return false;
-            }
             int o = (idx + 1) * RecordSize;
             PutText(data, o + 36, 14, newSymbol, (byte)' ');
             PutText(data, o + 7, 16, newName, (byte)' ');
@@ -91,13 +83,10 @@ namespace PelneTec.MasterFiles
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool DeleteSecurity(Security masterRec, int position)
         {
-            if (position < 0 || position >= records)
+            if (!RemoveRecord(position, RecordSize))
                 return false;
-            data = Splice(data, (position + 1) * RecordSize, RecordSize, null);
-            records--;
             data[0] = (byte)records;
             WriteData();
-            securities.RemoveAt(position);
             return true;
         }
 
@@ -107,18 +96,15 @@ namespace PelneTec.MasterFiles
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void WriteFirstLastDate(MetaLibDate firstDate, MetaLibDate lastDate)
         {
-            for (int i = 0; i < records; i++)
-            {
-                int o = (i + 1) * RecordSize;
-                if (data[o] != fileNumber)
-                    continue;
-                PriceRecordFile.ToMbf(firstDate.MetaStockDate, data, o + 25);
-                PriceRecordFile.ToMbf(lastDate.MetaStockDate, data, o + 29);
-                WriteData();
-                securities[i].StartDate = firstDate;
-                securities[i].LastDate = lastDate;
+            int i = SelectedPosition();
+            if (i < 0)
                 return;
-            }
+            int o = (i + 1) * RecordSize;
+            PriceRecordFile.ToMbf(firstDate.MetaStockDate, data, o + 25);
+            PriceRecordFile.ToMbf(lastDate.MetaStockDate, data, o + 29);
+            WriteData();
+            securities[i].StartDate = firstDate;
+            securities[i].LastDate = lastDate;
         }
     }
 }

@@ -203,10 +203,12 @@ namespace PelneTec.MasterFiles
         }
 
         /// <summary>
-        /// Reads the whole open file into data, its first record into fileHeader.
+        /// Opens the master file and reads it whole into data, its first record into fileHeader.
         /// </summary>
-        protected void ReadData(int recordSize)
+        protected void ReadData(DirectoryInfo directoryInfo, string masterName, int recordSize)
         {
+            this.directoryInfo = directoryInfo;
+            Open(directoryInfo, masterName);
             data = new byte[stream.Length];
             stream.Position = 0;
             stream.Read(data, 0, data.Length);
@@ -223,6 +225,51 @@ namespace PelneTec.MasterFiles
             stream.Write(data, 0, data.Length);
             stream.SetLength(data.Length);
             stream.Flush();
+        }
+
+        /// <summary>
+        /// Adds a record after the last one, with its security.
+        /// </summary>
+        protected void AddRecord(byte[] record, Security security)
+        {
+            data = Splice(data, (records + 1) * record.Length, 0, record);
+            records++;
+            Records.Add(security);
+        }
+
+        /// <summary>
+        /// Removes the record at <code>position</code>, with its security; false if there is none.
+        /// </summary>
+        protected bool RemoveRecord(int position, int recordSize)
+        {
+            if (position < 0 || position >= records)
+                return false;
+            data = Splice(data, (position + 1) * recordSize, recordSize, null);
+            records--;
+            Records.RemoveAt(position);
+            return true;
+        }
+
+        /// <summary>
+        /// Checks the arguments of ChangeSecurity; errorMsg says why they are refused.
+        /// </summary>
+        protected bool CanChange(int idx, string newSymbol, string newName, ref string errorMsg)
+        {
+            if (idx >= 0 && idx < records && !string.IsNullOrEmpty(newSymbol) && !string.IsNullOrEmpty(newName))
+                return true;
+            errorMsg = "The index, symbol or name is not valid.";
+            return false;
+        }
+
+        /// <summary>
+        /// The position of the record with the selected file number, or -1.
+        /// </summary>
+        protected int SelectedPosition()
+        {
+            for (int i = 0; i < Records.Count; i++)
+                if (FileNumberOf(Records[i]) == fileNumber)
+                    return i;
+            return -1;
         }
 
         /// <summary>
@@ -255,6 +302,17 @@ namespace PelneTec.MasterFiles
             security.LastDate = lastDate;
             security.PriceRecFile = new PriceRecordFile(security, directoryInfo.FileAccess, directoryInfo.FileShare);
             return security;
+        }
+
+        /// <summary>
+        /// A new security on the first free file number from <code>first</code> on, which becomes
+        /// the selected file number.
+        /// </summary>
+        protected Security NewSecurity(ushort first, string extension, string name, string symbol, Periodicity periodicity, Interval interval)
+        {
+            fileNumber = GetNextFreeFileNumber(directoryInfo, FirstUnusedFileNumber(first));
+            MetaLibDate none = new MetaLibDate(0);
+            return CreateSecurity(fileNumber, extension, symbol, name, periodicity, (int)interval, GetNumberOfDataFields(periodicity, interval), none, none);
         }
 
         /// <summary>

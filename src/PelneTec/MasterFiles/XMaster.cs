@@ -20,9 +20,7 @@ namespace PelneTec.MasterFiles
         public XMaster(DirectoryInfo directoryInfo)
         {
             LicenseManager.Validate(typeof(XMaster));
-            this.directoryInfo = directoryInfo;
-            Open(directoryInfo, "XMASTER");
-            ReadData(RecordSize);
+            ReadData(directoryInfo, "XMASTER", RecordSize);
             records = BitConverter.ToUInt16(data, 10);
             for (int i = 0; i < records; i++)
             {
@@ -59,9 +57,8 @@ namespace PelneTec.MasterFiles
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override Security AppendSecurity(string name, string symbol, Periodicity periodicity, Interval interval)
         {
-            fileNumber = GetNextFreeFileNumber(directoryInfo, FirstUnusedFileNumber(Math.Max((ushort)256, BitConverter.ToUInt16(data, 18))));
-            int fields = GetNumberOfDataFields(periodicity, interval);
-            Security security = CreateSecurity(fileNumber, ".MWD", symbol, name, periodicity, (int)interval, fields, new MetaLibDate(0), new MetaLibDate(0));
+            Security security = NewSecurity(Math.Max((ushort)256, BitConverter.ToUInt16(data, 18)), ".MWD", name, symbol, periodicity, interval);
+            int fields = security.NumberFields;
             CreatePriceFile(security);
 
             byte[] record = new byte[RecordSize];
@@ -72,12 +69,10 @@ namespace PelneTec.MasterFiles
             BitConverter.GetBytes((ushort)interval).CopyTo(record, 63);
             BitConverter.GetBytes(fileNumber).CopyTo(record, 65);
             record[70] = FieldBitset(fields, periodicity);
-            data = Splice(data, (records + 1) * RecordSize, 0, record);
-            records++;
+            AddRecord(record, security);
             WriteCounts();
             BitConverter.GetBytes((ushort)Math.Max(BitConverter.ToUInt16(data, 18), fileNumber + 1)).CopyTo(data, 18);
             WriteData();
-            securities.Add(security);
             return security;
         }
 
@@ -90,11 +85,8 @@ namespace PelneTec.MasterFiles
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool ChangeSecurity(int idx, string newSymbol, string newName, ref string errorMsg)
         {
-            if (idx < 0 || idx >= records || string.IsNullOrEmpty(newSymbol) || string.IsNullOrEmpty(newName))
-            {
-                errorMsg = "The index, symbol or name is not valid.";
+            if (!CanChange(idx, newSymbol, newName, ref errorMsg))
                 return false;
-            }
             int o = (idx + 1) * RecordSize;
             PutText(data, o + 1, 15, newSymbol.Length > 14 ? newSymbol.Substring(0, 14) : newSymbol, 0);
             PutText(data, o + 16, 46, newName.Length > 45 ? newName.Substring(0, 45) : newName, 0);
@@ -107,13 +99,10 @@ namespace PelneTec.MasterFiles
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool DeleteSecurity(Security masterRec, int position)
         {
-            if (position < 0 || position >= records)
+            if (!RemoveRecord(position, RecordSize))
                 return false;
-            data = Splice(data, (position + 1) * RecordSize, RecordSize, null);
-            records--;
             WriteCounts();
             WriteData();
-            securities.RemoveAt(position);
             return true;
         }
 
@@ -123,19 +112,16 @@ namespace PelneTec.MasterFiles
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void WriteFirstLastDate(MetaLibDate firstDate, MetaLibDate lastDate)
         {
-            for (int i = 0; i < records; i++)
-            {
-                int o = (i + 1) * RecordSize;
-                if (BitConverter.ToUInt16(data, o + 65) != fileNumber)
-                    continue;
-                BitConverter.GetBytes(firstDate.MLDateInt).CopyTo(data, o + 104);
-                BitConverter.GetBytes(firstDate.MLDateInt).CopyTo(data, o + 108);
-                BitConverter.GetBytes(lastDate.MLDateInt).CopyTo(data, o + 116);
-                WriteData();
-                securities[i].StartDate = firstDate;
-                securities[i].LastDate = lastDate;
+            int i = SelectedPosition();
+            if (i < 0)
                 return;
-            }
+            int o = (i + 1) * RecordSize;
+            BitConverter.GetBytes(firstDate.MLDateInt).CopyTo(data, o + 104);
+            BitConverter.GetBytes(firstDate.MLDateInt).CopyTo(data, o + 108);
+            BitConverter.GetBytes(lastDate.MLDateInt).CopyTo(data, o + 116);
+            WriteData();
+            securities[i].StartDate = firstDate;
+            securities[i].LastDate = lastDate;
         }
     }
 }
