@@ -426,6 +426,8 @@ namespace PelneTec
 				last = file.ReadRecord().Date;
 			}
 			file.Seek(position, SeekOrigin.Begin);
+			if (security != activeMasterRecord)
+				file.Close();
 			List<MasterFile> indexFiles = new List<MasterFile> { IndexFileOf(security) };
 			if (indexFiles[0] == emaster && master != null)
 				indexFiles.Add(master);
