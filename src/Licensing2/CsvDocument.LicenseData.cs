@@ -31,7 +31,8 @@ namespace Licensing2
             internal bool Feature37, Feature38, Feature39, Feature40, Feature41, Feature42, Feature43, Feature44, Feature45, Feature46, Feature47, Feature48;
             internal bool IsEnabled, IsActivated, IsLifetime, IsArchived, IsSupported, IsReadOnly, IsDraft;
             internal bool IncludeHeader, AllowOffline, CanExport, CanPrint, DefaultFlag;
-            internal int Number1, Number2, Number3, Number4, Number5, Level, ItemCount, GracePeriod;            internal DateTime ReportDate, CreatedOn, DateValue;
+            internal int Number1, Number2, Number3, Number4, Number5, Level, ItemCount, GracePeriod;
+            internal DateTime ReportDate, CreatedOn, DateValue;
             internal Licensing.TrialLimit Kind, LimitType;
             internal Color ColorValue;
             /// <summary>The licence's own key; its bytes are stored as 32 three-digit groups.</summary>
