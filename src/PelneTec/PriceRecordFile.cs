@@ -136,6 +136,23 @@ namespace PelneTec
 		public void WriteRecord(PriceRecord record)
 		{
 			EnsureOpen();
+			byte[] bytes = Encode(record);
+			stream.Position = (position + 1) * RecordLength;
+			stream.Write(bytes, 0, bytes.Length);
+			position++;
+			if (position > count)
+			{
+				count = position;
+				WriteHeader();
+			}
+			stream.Flush();
+		}
+
+		/// <summary>
+		/// The record's fields as MBF floats, in the storage order of the security's layout.
+		/// </summary>
+		private byte[] Encode(PriceRecord record)
+		{
 			float[] values;
 			float date = record.Date.MetaStockDate;
 			switch (security.NumberFields)
@@ -161,15 +178,7 @@ namespace PelneTec
 			byte[] bytes = new byte[RecordLength];
 			for (int i = 0; i < values.Length; i++)
 				ToMbf(values[i], bytes, i * 4);
-			stream.Position = (position + 1) * RecordLength;
-			stream.Write(bytes, 0, bytes.Length);
-			position++;
-			if (position > count)
-			{
-				count = position;
-				WriteHeader();
-			}
-			stream.Flush();
+			return bytes;
 		}
 
 		/// <summary>
@@ -180,16 +189,16 @@ namespace PelneTec
 		public void Rewrite(IList<PriceRecord> records)
 		{
 			if (stream == null)
-			{
 				stream = File.Open(security.FileName, FileMode.OpenOrCreate, fileAccess, fileShare);
-				count = 0;
-			}
 			stream.SetLength(0);
-			count = 0;
-			position = 0;
+			count = records.Count;
+			position = count;
 			WriteHeader();
 			foreach (PriceRecord record in records)
-				WriteRecord(record);
+			{
+				byte[] bytes = Encode(record);
+				stream.Write(bytes, 0, bytes.Length);
+			}
 			stream.Flush();
 		}
 

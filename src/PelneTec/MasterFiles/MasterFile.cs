@@ -196,8 +196,11 @@ namespace PelneTec.MasterFiles
         /// </summary>
         protected ushort FirstUnusedFileNumber(ushort first)
         {
+            System.Collections.Generic.HashSet<ushort> used = new System.Collections.Generic.HashSet<ushort>();
+            foreach (Security security in Records)
+                used.Add(FileNumberOf(security));
             ushort n = first;
-            while (System.Linq.Enumerable.Any(Records, s => FileNumberOf(s) == n))
+            while (used.Contains(n))
                 n++;
             return n;
         }
