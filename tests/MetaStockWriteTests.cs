@@ -25,6 +25,7 @@ namespace MetaLib.Tests
             var lib = OpenEmpty(out string dir);
             Assert.True(lib.AppendSecurity("DLY", "Daily Company", Periodicity.Daily));
             Assert.True(lib.AppendSecurity("MIN", "Minute Company", Periodicity.Intraday, Interval.Minute5));
+            Assert.True(lib.AppendSecurity("TCK", "Tick Company", Periodicity.Intraday, Interval.Tick));
             Assert.False(lib.AppendSecurity("dly", "Again", Periodicity.Daily));
 
             Assert.True(lib.OpenSecuritySymbol("DLY"));
@@ -35,16 +36,20 @@ namespace MetaLib.Tests
             Assert.True(lib.OpenSecuritySymbol("MIN"));
             Assert.True(lib.AppendPriceRecord(new PriceRecord(Day(4), 93000, 1, 2, 0.5f, 1.5f, 10, 0)));
             Assert.True(lib.AppendPriceRecord(new PriceRecord(Day(4), 93500, 1.5f, 2.5f, 1, 2, 20, 0)));
+            Assert.True(lib.OpenSecuritySymbol("TCK"));
+            Assert.True(lib.AppendPriceRecord(new PriceRecord(Day(4), 93001, 1.25f, 7)));
+            Assert.True(lib.AppendPriceRecord(new PriceRecord(Day(5), 93002, 1.5f, 8)));
             lib.WriteFirstLastDateToMasterFiles();
             lib.CloseDirectory();
 
             byte[] master = File.ReadAllBytes(Path.Combine(dir, "MASTER"));
-            Assert.Equal(new byte[] { 2, 0, 2 }, master.Take(3));
-            Assert.Equal(2, File.ReadAllBytes(Path.Combine(dir, "EMASTER"))[0]);
+            Assert.Equal(new byte[] { 3, 0, 3 }, master.Take(3));
+            Assert.Equal(3, File.ReadAllBytes(Path.Combine(dir, "EMASTER"))[0]);
             Assert.Equal(8, master[53 + 53 + 4]);
+            Assert.Equal(4, master[53 * 3 + 4]);
 
             Assert.True(lib.OpenDirectory(dir, FileAccess.Read));
-            Assert.Equal(new[] { "DLY", "MIN" }, lib.Securities.Select(s => s.Symbol));
+            Assert.Equal(new[] { "DLY", "MIN", "TCK" }, lib.Securities.Select(s => s.Symbol));
             Security daily = lib.GetSecurity(0), minute = lib.GetSecurity(1);
             Assert.Equal("Minute Company", minute.Name);
             Assert.Equal(Periodicity.Intraday, minute.Periodicity);
@@ -55,6 +60,8 @@ namespace MetaLib.Tests
             Assert.Equal(new[] { 1f, 3f }, daily.PriceRecords.Select(r => r.OpenInterest));
             Assert.Equal(new[] { 93000, 93500 }, minute.PriceRecords.Select(r => r.Time));
             Assert.Equal(new[] { 10f, 20f }, minute.PriceRecords.Select(r => r.Volume));
+            Assert.Equal(new[] { Tuple.Create(4, 93001, 1.25f, 7f), Tuple.Create(5, 93002, 1.5f, 8f) },
+                lib.GetSecurity(2).PriceRecords.Select(r => Tuple.Create(r.Date.Day, r.Time, r.Close, r.Volume)));
         }
 
         [Fact]
@@ -73,8 +80,13 @@ namespace MetaLib.Tests
             Assert.Equal(new[] { 40f, 50.5f, 20f, 20f }, records.Select(r => r.Close));
             Assert.Equal(new[] { 100f, 500f, 200f, 200f }, records.Select(r => r.Volume));
             Assert.Equal(new[] { 10f, 20f, 10f, 10f }, records.Select(r => r.OpenInterest));
-            Assert.False(lib.Split(2, 1, true, false, null, null));
+            Assert.False(lib.Split(0, 1, true, true, Day(4), Day(7)));
             Assert.Equal(Error.ML_FAILED_TO_SPLIT_PRICE_RECORDS, lib.LastError.ErrorNr);
+            lib.CloseDirectory();
+            lib.OpenDirectory(dir, FileAccess.ReadWrite);
+            lib.OpenSecuritySymbol("ABC");
+            Assert.Equal(new[] { 40f, 50.5f, 20f, 20f }, lib.ActiveMasterRecord.PriceRecords.Select(r => r.Close));
+            Assert.Equal(new[] { 100f, 500f, 200f, 200f }, lib.ActiveMasterRecord.PriceRecords.Select(r => r.Volume));
 
             var file = lib.ActiveMasterRecord.PriceRecFile;
             file.Rewrite(new[] { new PriceRecord(Day(9), 9, 9, 9, 9, 9, 9), new PriceRecord(Day(8), 8, 8, 8, 8, 8, 8), new PriceRecord(Day(9), 7, 7, 7, 7, 7, 7) });
@@ -117,12 +129,13 @@ namespace MetaLib.Tests
             lib.OpenDirectory(dir, FileAccess.ReadWrite);
             Assert.True(lib.DeleteSecurity("S7"));
             Assert.True(lib.AppendSecurity("SEVEN", "Reuses seven", Periodicity.Daily));
-            Assert.True(lib.AppendSecurity("BIG", "Extended", Periodicity.Monthly));
+            Assert.True(lib.AppendSecurity("BIG", "Extended ticks", Periodicity.Intraday, Interval.Tick));
             lib.CloseDirectory();
 
             lib.OpenDirectory(dir, FileAccess.Read);
             Assert.EndsWith("F7.DAT", lib.Securities[254].FileName);
             Assert.Equal("BIG", lib.Securities[255].Symbol);
+            Assert.Equal(4, lib.Securities[255].NumberFields);
             Assert.EndsWith("F256.MWD", lib.Securities[255].FileName);
             byte[] x = File.ReadAllBytes(Path.Combine(dir, "XMASTER"));
             Assert.Equal(new byte[] { 1, 0, 0, 0, 1, 0, 0, 0, 1, 1 }, x.Skip(10).Take(10).ToArray());

@@ -239,6 +239,8 @@ namespace PelneTec
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool AppendSecurity(string symbol, string name, Periodicity periodicity)
 		{
+			if (periodicity == Periodicity.Intraday)
+				return Fail("AppendSecurity", Error.ML_NO_INTERVAL_SPECIFIED);
 			return AppendSecurity(symbol, name, periodicity, PelneTec.Interval.None);
 		}
 
@@ -255,8 +257,6 @@ namespace PelneTec
 				return Fail("AppendSecurity", Error.ML_INVALID_SYMBOL);
 			if (string.IsNullOrEmpty(name) || name.Trim().Length == 0)
 				return Fail("AppendSecurity", Error.ML_INVALID_SECURITY_NAME);
-			if (periodicity == Periodicity.Intraday && interval == PelneTec.Interval.None)
-				return Fail("AppendSecurity", Error.ML_NO_INTERVAL_SPECIFIED);
 			if (SymbolExists(symbol))
 				return Fail("AppendSecurity", "The symbol " + symbol + " already exists.");
 			try

@@ -188,17 +188,18 @@ namespace PelneTec
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Rewrite(IList<PriceRecord> records)
 		{
+			// Every record is encoded before the file is touched, so one that cannot be encoded
+			// leaves the file as it was.
+			byte[] bytes = new byte[records.Count * RecordLength];
+			for (int i = 0; i < records.Count; i++)
+				Encode(records[i]).CopyTo(bytes, i * RecordLength);
 			if (stream == null)
 				stream = File.Open(security.FileName, FileMode.OpenOrCreate, fileAccess, fileShare);
 			stream.SetLength(0);
 			count = records.Count;
 			position = count;
 			WriteHeader();
-			foreach (PriceRecord record in records)
-			{
-				byte[] bytes = Encode(record);
-				stream.Write(bytes, 0, bytes.Length);
-			}
+			stream.Write(bytes, 0, bytes.Length);
 			stream.Flush();
 		}
 
