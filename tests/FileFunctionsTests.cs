@@ -9,6 +9,31 @@ namespace MetaLib.Tests
 	public class FileFunctionsTests
 	{
 		[Fact]
+		public void PathPartsOfABackslashPath_AndDeleteFromFileInTheMiddleAndAtTheEnd()
+		{
+			const string path = @"C:\data\ms\F12.DAT";
+			Assert.Equal(@"C:\data\ms", FileFunctions.ParsePath(path));
+			Assert.Equal("dat", FileFunctions.ParseFileExt(path));
+			Assert.Equal(@"C:\data\ms\F12", FileFunctions.TrimFileExtension(path));
+			Assert.Equal("F12.DAT", FileFunctions.ParseFileName(path, false));
+			Assert.Equal("F12", FileFunctions.ParseFileName(path, true));
+
+			string file = Path.GetTempFileName();
+			try
+			{
+				File.WriteAllBytes(file, new byte[] { 0, 1, 2, 3, 4, 5, 6, 7 });
+				Assert.True(FileFunctions.DeleteFromFile(file, 2, 3));
+				Assert.Equal(new byte[] { 0, 1, 5, 6, 7 }, File.ReadAllBytes(file));
+				Assert.True(FileFunctions.DeleteFromFile(file, 3, 2));
+				Assert.Equal(new byte[] { 0, 1, 5 }, File.ReadAllBytes(file));
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
 		public void GetSubFolders_ReturnsNestedFolders_EachBeforeItsSubfolders()
 		{
 			string root = Path.Combine(Path.GetTempPath(), "metalib-" + Guid.NewGuid().ToString("N"));

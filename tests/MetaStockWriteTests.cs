@@ -121,6 +121,39 @@ namespace MetaLib.Tests
         }
 
         [Fact]
+        public void ChangeSecurityRenamesInEachIndexFileAndRefusesBadArguments()
+        {
+            string dir = MetaStockFolder.WriteSample();
+            var info = new PelneTec.DirectoryInfo(dir, FileAccess.ReadWrite, FileShare.ReadWrite);
+            string error = null;
+            var master = new PelneTec.MasterFiles.Master(info);
+            var emaster = new PelneTec.MasterFiles.EMaster(info);
+            var xmaster = new PelneTec.MasterFiles.XMaster(info);
+            Assert.True(master.ChangeSecurity(1, "MMM", "Master Name", ref error));
+            Assert.True(emaster.ChangeSecurity(0, "EEE", "Emaster Name", ref error));
+            Assert.True(xmaster.ChangeSecurity(0, "XYZ", "Xmaster Name", ref error));
+            Assert.Null(error);
+
+            byte[] before = File.ReadAllBytes(Path.Combine(dir, "EMASTER"));
+            Assert.False(emaster.ChangeSecurity(0, "", "Empty Symbol", ref error));
+            Assert.NotNull(error);
+            error = null;
+            Assert.False(emaster.ChangeSecurity(2, "PAST", "Past The End", ref error));
+            Assert.NotNull(error);
+            Assert.Equal(before, File.ReadAllBytes(Path.Combine(dir, "EMASTER")));
+            foreach (var index in new PelneTec.MasterFiles.MasterFile[] { master, emaster, xmaster })
+                index.Close();
+
+            var lib = new PelneTec.MetaLib();
+            Assert.True(lib.OpenDirectory(dir, FileAccess.Read));
+            Assert.Equal(new[] { "EEE", "BBB", "XYZ" }, lib.Securities.Select(s => s.Symbol));
+            Assert.Equal(new[] { "Emaster Name", "Beta Corp", "Xmaster Name" }, lib.Securities.Select(s => s.Name));
+            var reopened = new PelneTec.MasterFiles.Master(info).Records[1];
+            Assert.Equal("MMM", reopened.Symbol);
+            Assert.Equal("Master Name", reopened.Name);
+        }
+
+        [Fact]
         public void NumbersPast255GoIntoXMaster()
         {
             string dir = MetaStockFolder.NewDirectory();
