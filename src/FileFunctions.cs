@@ -31,13 +31,12 @@ public class FileFunctions {
 
 		FindData fd = new FindData();
 		IntPtr handle = FindFirstFile(strRootDir + "\\*.*", fd);
-		bool res = (handle.ToInt32() != 0); // if res is false, it fails
+		bool res = (handle.ToInt32() != -1); // INVALID_HANDLE_VALUE: if res is false, it fails
 		while (res)
 		{
-			// Only entries whose attributes equal the Directory flag alone are collected, so a
-			// folder that also carries another flag (hidden, read-only, archive) is skipped along
-			// with everything below it.
-			if ( (fd.fileAttributes == (int)FileAttributes.Directory) && (fd.fileName != ".") && (fd.fileName != "..") )
+			// Every entry with the Directory flag is collected, whatever other flags (hidden,
+			// read-only, archive) it carries.
+			if ( ((fd.fileAttributes & (int)FileAttributes.Directory) != 0) && (fd.fileName != ".") && (fd.fileName != "..") )
 			{
 				aSubFolders.Add(strRootDir + "\\" + fd.fileName) ;
 
@@ -49,7 +48,8 @@ public class FileFunctions {
 			res=FindNextFile(handle, fd);
 		}
 
-		FindClose(handle);
+		if (handle.ToInt32() != -1)
+			FindClose(handle);
 
 		return aSubFolders;
 	}
@@ -171,35 +171,46 @@ public class FileFunctions {
 		byte[] temp;
 		byte[] tempAfter;
 
-		temp = new byte[position];
-		// Both kept parts are held in memory. Position plus bytesToDelete must not exceed the file
-		// length, or this size goes negative and throws.
-		tempAfter = new byte[fs.Length - position - bytesToDelete];
-
-		// Before specified position
-		// Copy content from 0 -> specified position
-		fs.Read(temp, 0, position);
-
-		// When the range reaches the end of the file there is nothing after it to keep.
-		if (position + bytesToDelete != fs.Length)
+		// The stream is closed in finally, so a failed read leaves the file unlocked.
+		try
 		{
-			// After specified position
-			fs.Seek(bytesToDelete, SeekOrigin.Current);
-			fs.Read(tempAfter, 0, (int)fs.Length - position - bytesToDelete);
+			temp = new byte[position];
+			// Both kept parts are held in memory. Position plus bytesToDelete must not exceed the file
+			// length, or this size goes negative and throws.
+			tempAfter = new byte[fs.Length - position - bytesToDelete];
 
-			hasContentAfter = true;
+			// Before specified position
+			// Copy content from 0 -> specified position
+			fs.Read(temp, 0, position);
+
+			// When the range reaches the end of the file there is nothing after it to keep.
+			if (position + bytesToDelete != fs.Length)
+			{
+				// After specified position
+				fs.Seek(bytesToDelete, SeekOrigin.Current);
+				fs.Read(tempAfter, 0, (int)fs.Length - position - bytesToDelete);
+
+				hasContentAfter = true;
+			}
 		}
-
-		fs.Close();
+		finally
+		{
+			fs.Close();
+		}
 
 		// Re-write everything!
 		fs = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite);
-		fs.Write(temp, 0, temp.Length);
+		try
+		{
+			fs.Write(temp, 0, temp.Length);
 
-		if (hasContentAfter)
-			fs.Write(tempAfter, 0, tempAfter.Length);
-
-		fs.Close();
+			if (hasContentAfter)
+				fs.Write(tempAfter, 0, tempAfter.Length);
+		}
+		finally
+		{
+			fs.Close();
+		}
 
 		// Failures surface as exceptions; this never returns false.
 		return true;

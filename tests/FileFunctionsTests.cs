@@ -40,16 +40,19 @@ namespace MetaLib.Tests
 			try
 			{
 				Directory.CreateDirectory(Path.Combine(root, "a", "b", "c"));
-				Directory.CreateDirectory(Path.Combine(root, "d"));
+				Directory.CreateDirectory(Path.Combine(root, "d", ".hidden", "e"));
 				File.WriteAllText(Path.Combine(root, "a", "file.txt"), "x");
 
 				// The Windows code joins with '\'; the Kernel32 stand-in accepts that.
 				var found = FileFunctions.GetSubFolders(root, new ArrayList()).Cast<string>().ToList();
 
-				string[] expected = { "a", @"a\b", @"a\b\c", "d" };
+				string[] expected = { "a", @"a\b", @"a\b\c", "d", @"d\.hidden", @"d\.hidden\e" };
 				Assert.Equal(expected.Select(s => root + @"\" + s).OrderBy(s => s), found.OrderBy(s => s));
 				Assert.True(found.IndexOf(root + @"\a") < found.IndexOf(root + @"\a\b"));
 				Assert.True(found.IndexOf(root + @"\a\b") < found.IndexOf(root + @"\a\b\c"));
+
+				// A trailing backslash on the root is dropped, not doubled.
+				Assert.Equal(found, FileFunctions.GetSubFolders(root + @"\", new ArrayList()).Cast<string>().ToList());
 			}
 			finally
 			{

@@ -312,21 +312,26 @@ namespace PelneTec
             {
                 return list;
             }
-            this.priceRecordFile.SeekToBegin();
-            while (this.priceRecordFile.PriceRecordsLeft > 0L)
+            try
             {
-                PriceRecord priceRecord = this.priceRecordFile.ReadRecord();
-                // Only the date part of each record is compared, with >=, so a record on the start
-                // day is kept whatever its time. A time part in startDate pushes that day's
-                // records out.
-                if (priceRecord.Date.Date >= startDate)
+                this.priceRecordFile.SeekToBegin();
+                while (this.priceRecordFile.PriceRecordsLeft > 0L)
                 {
-                    list.Add(priceRecord);
+                    PriceRecord priceRecord = this.priceRecordFile.ReadRecord();
+                    // Only the date part of each record is compared, with >=, so a record on the start
+                    // day is kept whatever its time. A time part in startDate pushes that day's
+                    // records out.
+                    if (priceRecord.Date.Date >= startDate)
+                    {
+                        list.Add(priceRecord);
+                    }
                 }
             }
-            // Closes the file once the scan finishes; an exception during reading skips this
-            // close.
-            this.priceRecordFile.Close();
+            finally
+            {
+                // Closes the file once the scan finishes, or when a read throws.
+                this.priceRecordFile.Close();
+            }
             return list;
         }
     }

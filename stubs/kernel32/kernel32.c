@@ -4,7 +4,8 @@
  * over opendir/readdir. Mono marshals its CharSet.Auto strings as UTF-8 chars here, so the
  * struct below is WIN32_FIND_DATA with char names (320 bytes, the layout of FindData.cs).
  * Paths may use '\'; a trailing "*.*" (or "*") pattern means every entry.
- * Handles are 1..MAX_HANDLES; 0 means failure.
+ * Handles are 1..MAX_HANDLES; FindFirstFile fails with INVALID_HANDLE_VALUE (-1). A name that
+ * starts with '.' carries the hidden flag, as Mono's own FileAttributes gives it on Linux.
  */
 #include <dirent.h>
 #include <stdint.h>
@@ -13,6 +14,8 @@
 #include <sys/stat.h>
 
 #define MAX_HANDLES 64
+#define INVALID_HANDLE_VALUE ((intptr_t)-1)
+#define FILE_ATTRIBUTE_HIDDEN 0x2
 #define FILE_ATTRIBUTE_DIRECTORY 0x10
 #define FILE_ATTRIBUTE_NORMAL 0x80
 
@@ -40,6 +43,8 @@ static int fill(intptr_t h, FindData *fd)
 	snprintf(full, sizeof full, "%s/%s", handles[h].path, e->d_name);
 	fd->fileAttributes = (lstat(full, &st) == 0 && S_ISDIR(st.st_mode))
 		? FILE_ATTRIBUTE_DIRECTORY : FILE_ATTRIBUTE_NORMAL;
+	if (e->d_name[0] == '.' && strcmp(e->d_name, ".") && strcmp(e->d_name, ".."))
+		fd->fileAttributes |= FILE_ATTRIBUTE_HIDDEN;
 	return 1;
 }
 
@@ -51,7 +56,7 @@ intptr_t FindFirstFile(const char *pattern, FindData *fd)
 	for (h = 1; h <= MAX_HANDLES && handles[h].dir; h++)
 		;
 	if (h > MAX_HANDLES || strlen(pattern) >= sizeof handles[h].path)
-		return 0;
+		return INVALID_HANDLE_VALUE;
 	strcpy(handles[h].path, pattern);
 	for (p = handles[h].path; *p; p++)
 		if (*p == '\\')
@@ -61,11 +66,11 @@ intptr_t FindFirstFile(const char *pattern, FindData *fd)
 		*(slash == handles[h].path ? slash + 1 : slash) = '\0';
 	handles[h].dir = opendir(handles[h].path);
 	if (!handles[h].dir)
-		return 0;
+		return INVALID_HANDLE_VALUE;
 	if (!fill(h, fd)) {
 		closedir(handles[h].dir);
 		handles[h].dir = NULL;
-		return 0;
+		return INVALID_HANDLE_VALUE;
 	}
 	return h;
 }
