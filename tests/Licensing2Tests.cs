@@ -72,10 +72,23 @@ namespace MetaLib.Tests
         }
 
         [Fact]
-        public void LineWithoutDelimiterRaisesCsvParseException()
+        public void LineWithoutDelimiterRaisesCsvParseException_TrailingWhitespaceEndsTheCells()
         {
             MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes("[section]\nname=value\nno delimiter here\n"));
             Assert.Throws<CsvDocument.CsvParseException>(() => new CsvDocument.EncryptionContext(stream));
+
+            // Spaces and tabs after the last cell add no cell of their own.
+            Assert.Equal(CountCells("[section]\nname=value\n"), CountCells("[section]\nname=value\n \t "));
+        }
+
+        private static int CountCells(string text)
+        {
+            CsvDocument.CsvReader reader = new CsvDocument.CsvReader(new StringReader(text));
+            int cells = 0;
+            while (reader.ReadCell())
+                cells++;
+            Assert.Equal(CsvDocument.ParseStatus.EndOfStream, reader.Status);
+            return cells;
         }
 
         [Fact]

@@ -166,15 +166,17 @@ namespace Licensing2
                 block[0] = 0;
                 block[1] = 2;
                 byte[] padding = new byte[padLength];
-                RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
-                MaSEuVpq6JBwmed0YFJ(rng, padding);
+                using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
+                {
+                    MaSEuVpq6JBwmed0YFJ(rng, padding);
+                }
                 for (int index = 0; index < padLength; index++)
                 {
                     if (padding[index] == 0)
                     {
                         padding[index] = (byte)index;
                     }
-                    if ((byte)index == 0)
+                    if (padding[index] == 0)
                     {
                         padding[index] = 1;
                     }

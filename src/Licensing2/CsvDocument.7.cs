@@ -263,11 +263,9 @@ internal sealed partial class CsvDocument
             case '\r':
             case ' ':
                 ofOwlECohN();
-                // Leading tab, carriage return and space are skipped by recursing. Its return
-                // value is dropped, so end of input found after whitespace still returns true
-                // here.
-                ParseCell();
-                return result;
+                // Leading tab, carriage return and space are skipped by recursing, and its result
+                // is returned, so end of input found after whitespace returns false.
+                return ParseCell();
             case '\n':
                 uPwwDUSw2M();
                 return result;
