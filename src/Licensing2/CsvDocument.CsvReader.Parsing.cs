@@ -210,7 +210,7 @@ internal sealed partial class CsvDocument
         public void SetDelimiters ( char[] value )
         {
             if ( value.Length < 1 ) {
-                throw new System.ArgumentException(StringTable.Messages.FSDrTtM2cR(11920));
+                throw new System.ArgumentException(StringTable.Messages.GetString(11920));
             }
             delimiters = value;
         }
@@ -317,7 +317,7 @@ internal sealed partial class CsvDocument
                 if ( cRgwjVbKXS(c) ) {
                     // The message is formatted with delimiters[0], the first configured key/value
                     // delimiter, '=' by default.
-                    throw new CsvDocument.CsvParseException(this, string.Format(StringTable.Messages.FSDrTtM2cR(11992), delimiters[0]));
+                    throw new CsvDocument.CsvParseException(this, string.Format(StringTable.Messages.GetString(11992), delimiters[0]));
                 }
                 currentField.Append((char)uPwwDUSw2M());
             }

@@ -22,20 +22,20 @@ namespace Licensing2
 						break;
 					case HashAlgorithmId.Sha1:
 						if (hashLength != 20)
-							throw	new ArgumentException(StringTable.Messages.FSDrTtM2cR(0x2A6C));
+							throw	new ArgumentException(StringTable.Messages.GetString(0x2A6C));
 						padLength = keySize - 3 - 35;
 						break;
 					case HashAlgorithmId.Md2:
 					case HashAlgorithmId.Md4:
 					case HashAlgorithmId.Md5:
 						if (hashLength != 16)
-							throw	new ArgumentException(StringTable.Messages.FSDrTtM2cR(0x2A28));
+							throw	new ArgumentException(StringTable.Messages.GetString(0x2A28));
 						padLength = keySize - 3 - 34;
 						break;
 				}
 
 				if (padLength < 8)
-					throw	new ArgumentException(StringTable.Messages.FSDrTtM2cR(0x2AB2));
+					throw	new ArgumentException(StringTable.Messages.GetString(0x2AB2));
 
 				byte[]	block = new	byte[keySize];
 				block[0] = 0;
@@ -172,7 +172,7 @@ namespace Licensing2
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return	StringTable.Messages.FSDrTtM2cR(0x2AD2);
+					return	StringTable.Messages.GetString(0x2AD2);
 				}
 			}
 
@@ -181,7 +181,7 @@ namespace Licensing2
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return	StringTable.Messages.FSDrTtM2cR(0x2AF4);
+					return	StringTable.Messages.GetString(0x2AF4);
 				}
 			}
 
@@ -271,7 +271,7 @@ namespace Licensing2
 					return	HashAlgorithmId.Md5;
 				if (object.ReferenceEquals(hashType, typeof(SHA1CryptoServiceProvider)))
 					return	HashAlgorithmId.Sha1;
-				throw	new ArgumentException(StringTable.Messages.FSDrTtM2cR(0x2B4C));
+				throw	new ArgumentException(StringTable.Messages.GetString(0x2B4C));
 			}
 		}
 	}

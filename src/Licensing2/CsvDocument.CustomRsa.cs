@@ -36,14 +36,14 @@ namespace Licensing2
                     if (xntOne == XmlNodeType.Element)
                     {
                         string strElementName = (string)uyXDlYpahRnMY03Z99g(xtr);
-                        if (!TryReadXmlNumber(xtr, strElementName, StringTable.Messages.FSDrTtM2cR(10062), ref XJ0UrtrOJI)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.FSDrTtM2cR(10080), ref primeQ)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.FSDrTtM2cR(10100), ref expDP)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.FSDrTtM2cR(10106), ref expDQ)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.FSDrTtM2cR(10112), ref coeffQInv)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.FSDrTtM2cR(10120), ref dq)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.FSDrTtM2cR(10128), ref modulusN)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.FSDrTtM2cR(10148), ref cachedKey))
+                        if (!TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10062), ref XJ0UrtrOJI)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10080), ref primeQ)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10100), ref expDP)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10106), ref expDQ)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10112), ref coeffQInv)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10120), ref dq)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10128), ref modulusN)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10148), ref cachedKey))
                         {
                             qHvb2HpD3mayCVaCb40(xtr);
                         }
@@ -96,16 +96,16 @@ namespace Licensing2
             {
                 if (rgb.Length != keySize)
                 {
-                    throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10154));
+                    throw new ArgumentException(StringTable.Messages.GetString(10154));
                 }
                 if (suIsCmpsJohZtagQPjX(XJ0UrtrOJI, null))
                 {
-                    throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10226));
+                    throw new ArgumentException(StringTable.Messages.GetString(10226));
                 }
                 BigNumber bi = new BigNumber(rgb);
                 if (YxV5pCpjB3w78qNRopG(bi, XJ0UrtrOJI))
                 {
-                    throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10252));
+                    throw new ArgumentException(StringTable.Messages.GetString(10252));
                 }
                 bi = (BigNumber)iJcBIQpEJJ0KSyI9oj4(bi, primeQ, XJ0UrtrOJI);
                 byte[] result = (byte[])YhO8PVp39Q5kXZkIKSR(bi);
@@ -116,16 +116,16 @@ namespace Licensing2
             {
                 if (rgb.Length != keySize)
                 {
-                    throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10298));
+                    throw new ArgumentException(StringTable.Messages.GetString(10298));
                 }
                 if (suIsCmpsJohZtagQPjX(cachedKey, null))
                 {
-                    throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10370));
+                    throw new ArgumentException(StringTable.Messages.GetString(10370));
                 }
                 BigNumber bi = new BigNumber(rgb);
                 if (YxV5pCpjB3w78qNRopG(bi, XJ0UrtrOJI))
                 {
-                    throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10412));
+                    throw new ArgumentException(StringTable.Messages.GetString(10412));
                 }
                 bi = (BigNumber)iJcBIQpEJJ0KSyI9oj4(bi, cachedKey, XJ0UrtrOJI);
                 byte[] result = (byte[])YhO8PVp39Q5kXZkIKSR(bi);
@@ -154,13 +154,13 @@ namespace Licensing2
             {
                 if (fOAEP)
                 {
-                    throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10458));
+                    throw new ArgumentException(StringTable.Messages.GetString(10458));
                 }
                 int dataLength = rgb.Length;
                 int padLength = keySize - 3 - dataLength;
                 if (padLength < 8)
                 {
-                    throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10528));
+                    throw new ArgumentException(StringTable.Messages.GetString(10528));
                 }
                 byte[] block = new byte[keySize];
                 block[0] = 0;
@@ -191,12 +191,12 @@ namespace Licensing2
             {
                 if (fOAEP)
                 {
-                    throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10560));
+                    throw new ArgumentException(StringTable.Messages.GetString(10560));
                 }
                 byte[] block = DecryptRaw(rgb);
                 if (block[0] != 0 || block[1] != 2)
                 {
-                    throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10630));
+                    throw new ArgumentException(StringTable.Messages.GetString(10630));
                 }
                 int length = block.Length;
                 int index = 2;
@@ -212,20 +212,20 @@ namespace Licensing2
                     }
                     index++;
                 }
-                throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10680));
+                throw new ArgumentException(StringTable.Messages.GetString(10680));
             }
 
             public HashAlgorithmId ResolveHashIdentifier(string str)
             {
-                if (eW2cH8pn7R2ARqhJsXQ(str, CryptoConfig.MapNameToOID(StringTable.Messages.FSDrTtM2cR(10714)), true) == 0)
+                if (eW2cH8pn7R2ARqhJsXQ(str, CryptoConfig.MapNameToOID(StringTable.Messages.GetString(10714)), true) == 0)
                 {
                     return HashAlgorithmId.Md5;
                 }
-                if (string.Compare(str, (string)M4pPuRpOsyLuPH3qTEi(StringTable.Messages.FSDrTtM2cR(10724)), true) == 0)
+                if (string.Compare(str, (string)M4pPuRpOsyLuPH3qTEi(StringTable.Messages.GetString(10724)), true) == 0)
                 {
                     return HashAlgorithmId.Sha1;
                 }
-                throw new ArgumentException(StringTable.Messages.FSDrTtM2cR(10736));
+                throw new ArgumentException(StringTable.Messages.GetString(10736));
             }
 
             public byte[] SignDataHash(byte[] rgb, string str)

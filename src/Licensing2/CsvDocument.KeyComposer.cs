@@ -30,11 +30,11 @@ namespace Licensing2
                 // the cut below, so swapping the two loops changes which digits end up in the key.
                 for(int index = 0; index < seedBytes.Length; index++)
                 {
-                    x = ConcatStrings(x, seedBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9826))) as string;
+                    x = ConcatStrings(x, seedBytes[index].ToString(StringTable.Messages.GetString(9826))) as string;
                 }
                 for(int index = 0; index < keyBytes.Length; index++)
                 {
-                    x = ConcatStrings(x, keyBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9834))) as string;
+                    x = ConcatStrings(x, keyBytes[index].ToString(StringTable.Messages.GetString(9834))) as string;
                 }
                 // Substring throws ArgumentOutOfRangeException if the formatted bytes give fewer
                 // than 20 characters. Nothing in this method catches it, so it reaches the caller.
@@ -44,13 +44,13 @@ namespace Licensing2
                 // 20 characters plus the four separators.
                 string[] segments = new string[9];
                 segments[0] = SubstringOf(x, 0, 4) as string;
-                segments[1] = StringTable.Messages.FSDrTtM2cR(9842);
+                segments[1] = StringTable.Messages.GetString(9842);
                 segments[2] = SubstringOf(x, 4, 4) as string;
-                segments[3] = StringTable.Messages.FSDrTtM2cR(9848);
+                segments[3] = StringTable.Messages.GetString(9848);
                 segments[4] = SubstringOf(x, 8, 4) as string;
-                segments[5] = StringTable.Messages.FSDrTtM2cR(9854);
+                segments[5] = StringTable.Messages.GetString(9854);
                 segments[6] = SubstringOf(x, 12, 4) as string;
-                segments[7] = StringTable.Messages.FSDrTtM2cR(9860);
+                segments[7] = StringTable.Messages.GetString(9860);
                 segments[8] = SubstringOf(x, 16, 4) as string;
                 x = JoinSegments(segments) as string;
                 return x;
@@ -70,22 +70,22 @@ namespace Licensing2
                 x = "";
                 for(int index = 0; index < seedBytes.Length; index++)
                 {
-                    x = ConcatStrings(x, seedBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9866))) as string;
+                    x = ConcatStrings(x, seedBytes[index].ToString(StringTable.Messages.GetString(9866))) as string;
                 }
                 for(int index = 0; index < keyBytes.Length; index++)
                 {
-                    x = ConcatStrings(x, keyBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9874))) as string;
+                    x = ConcatStrings(x, keyBytes[index].ToString(StringTable.Messages.GetString(9874))) as string;
                 }
                 x = SubstringOf(x, 0, 20) as string;
                 string[] segments = new string[9];
                 segments[0] = x.Substring(0, 4);
-                segments[1] = StringTable.Messages.FSDrTtM2cR(9882);
+                segments[1] = StringTable.Messages.GetString(9882);
                 segments[2] = SubstringOf(x, 4, 4) as string;
-                segments[3] = StringTable.Messages.FSDrTtM2cR(9888);
+                segments[3] = StringTable.Messages.GetString(9888);
                 segments[4] = SubstringOf(x, 8, 4) as string;
-                segments[5] = StringTable.Messages.FSDrTtM2cR(9894);
+                segments[5] = StringTable.Messages.GetString(9894);
                 segments[6] = SubstringOf(x, 12, 4) as string;
-                segments[7] = StringTable.Messages.FSDrTtM2cR(9900);
+                segments[7] = StringTable.Messages.GetString(9900);
                 segments[8] = SubstringOf(x, 16, 4) as string;
                 x = JoinSegments(segments) as string;
                 return x;
@@ -104,22 +104,22 @@ namespace Licensing2
                 x = "";
                 for(int index = 0; index < seedBytes.Length; index++)
                 {
-                    x = ConcatStrings(x, seedBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9906))) as string;
+                    x = ConcatStrings(x, seedBytes[index].ToString(StringTable.Messages.GetString(9906))) as string;
                 }
                 for(int index = 0; index < keyBytes.Length; index++)
                 {
-                    x = ConcatStrings(x, keyBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9914))) as string;
+                    x = ConcatStrings(x, keyBytes[index].ToString(StringTable.Messages.GetString(9914))) as string;
                 }
                 x = SubstringOf(x, 0, 20) as string;
                 string[] segments = new string[9];
                 segments[0] = SubstringOf(x, 0, 4) as string;
-                segments[1] = StringTable.Messages.FSDrTtM2cR(9922);
+                segments[1] = StringTable.Messages.GetString(9922);
                 segments[2] = SubstringOf(x, 4, 4) as string;
-                segments[3] = StringTable.Messages.FSDrTtM2cR(9928);
+                segments[3] = StringTable.Messages.GetString(9928);
                 segments[4] = SubstringOf(x, 8, 4) as string;
-                segments[5] = StringTable.Messages.FSDrTtM2cR(9934);
+                segments[5] = StringTable.Messages.GetString(9934);
                 segments[6] = SubstringOf(x, 12, 4) as string;
-                segments[7] = StringTable.Messages.FSDrTtM2cR(9940);
+                segments[7] = StringTable.Messages.GetString(9940);
                 segments[8] = SubstringOf(x, 16, 4) as string;
                 x = JoinSegments(segments) as string;
                 return x;
@@ -135,7 +135,7 @@ namespace Licensing2
             {
                 // The three parts are joined with no separator. HexToColor can read the result
                 // back only if each component formats to exactly three characters.
-                return (string)JoinThreeStrings(e.R.ToString(StringTable.Messages.FSDrTtM2cR(9946)), e.G.ToString(StringTable.Messages.FSDrTtM2cR(9954)), e.B.ToString(StringTable.Messages.FSDrTtM2cR(9962)));
+                return (string)JoinThreeStrings(e.R.ToString(StringTable.Messages.GetString(9946)), e.G.ToString(StringTable.Messages.GetString(9954)), e.B.ToString(StringTable.Messages.GetString(9962)));
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public static System.Drawing.Color HexToColor(string e)
@@ -180,22 +180,22 @@ namespace Licensing2
                     key = "";
                     for(int index = 0; index < seedBytes.Length; index++)
                     {
-                        key = ConcatStrings(key, seedBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9970))) as string;
+                        key = ConcatStrings(key, seedBytes[index].ToString(StringTable.Messages.GetString(9970))) as string;
                     }
                     for(int index = 0; index < hashBytes.Length; index++)
                     {
-                        key = ConcatStrings(key, hashBytes[index].ToString(StringTable.Messages.FSDrTtM2cR(9978))) as string;
+                        key = ConcatStrings(key, hashBytes[index].ToString(StringTable.Messages.GetString(9978))) as string;
                     }
                     key = SubstringOf(key, 0, 20) as string;
                     string[] segments = new string[9];
                     segments[0] = SubstringOf(key, 0, 4) as string;
-                    segments[1] = StringTable.Messages.FSDrTtM2cR(9986);
+                    segments[1] = StringTable.Messages.GetString(9986);
                     segments[2] = SubstringOf(key, 4, 4) as string;
-                    segments[3] = StringTable.Messages.FSDrTtM2cR(9992);
+                    segments[3] = StringTable.Messages.GetString(9992);
                     segments[4] = SubstringOf(key, 8, 4) as string;
-                    segments[5] = StringTable.Messages.FSDrTtM2cR(9998);
+                    segments[5] = StringTable.Messages.GetString(9998);
                     segments[6] = SubstringOf(key, 12, 4) as string;
-                    segments[7] = StringTable.Messages.FSDrTtM2cR(10004);
+                    segments[7] = StringTable.Messages.GetString(10004);
                     segments[8] = SubstringOf(key, 16, 4) as string;
                     key = JoinSegments(segments) as string;
                     CachedValue = key;
@@ -204,7 +204,7 @@ namespace Licensing2
                 {
                     // Any exception in the block above, including a result shorter than 20
                     // characters, replaces the cache with this fixed string.
-                    CachedValue = StringTable.Messages.FSDrTtM2cR(10010);
+                    CachedValue = StringTable.Messages.GetString(10010);
                 }
                 return CachedValue;
             }

@@ -97,7 +97,7 @@ namespace Licensing2
                 {
                     using (StreamWriter i = new StreamWriter(((string)(e))))
                     {
-                        i.Write(((string)(System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.FSDrTtM2cR((int)11408) + rsaKeyXml)));
+                        i.Write(((string)(System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.GetString((int)11408) + rsaKeyXml)));
                     }
                 } catch
                 {
@@ -106,14 +106,14 @@ namespace Licensing2
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string ToString()
             {
-                return (string)((System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.FSDrTtM2cR((int)11414) + rsaKeyXml));
+                return (string)((System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.GetString((int)11414) + rsaKeyXml));
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public string ExportPublicKey()
             {
                 try
                 {
-                    return (string)(System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.FSDrTtM2cR((int)11420) + GetRsaProvider().ToXmlString(false));
+                    return (string)(System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.GetString((int)11420) + GetRsaProvider().ToXmlString(false));
                 } catch
                 {
                     return (string)(System.Convert.ToBase64String(((byte[])shyuZ0Ur78)));
@@ -170,7 +170,7 @@ namespace Licensing2
                 try
                 {
                     if (e == null)
-                        throw new ArgumentNullException(Licensing2.StringTable.Messages.FSDrTtM2cR((int)11426));
+                        throw new ArgumentNullException(Licensing2.StringTable.Messages.GetString((int)11426));
                     SetRsaProvider(((CsvDocument.CustomRsa)(e)));
                     isInitialized = false;
                 } catch
@@ -201,7 +201,7 @@ namespace Licensing2
             {
                 try
                 {
-                    return (byte[])e.W2eWYmitCa(((byte[])(i)), ((System.Security.Cryptography.HashAlgorithm)(HashAlgorithm.Create(((string)(Licensing2.StringTable.Messages.FSDrTtM2cR((int)11436)))))));
+                    return (byte[])e.W2eWYmitCa(((byte[])(i)), ((System.Security.Cryptography.HashAlgorithm)(HashAlgorithm.Create(((string)(Licensing2.StringTable.Messages.GetString((int)11436)))))));
                 } catch
                 {
                     return new byte[0];
@@ -212,7 +212,7 @@ namespace Licensing2
             {
                 try
                 {
-                    return (bool)e.VerifyHashSignature(((byte[])(i)), ((System.Security.Cryptography.HashAlgorithm)(HashAlgorithm.Create(((string)(Licensing2.StringTable.Messages.FSDrTtM2cR((int)11446)))))), ((byte[])(j)));
+                    return (bool)e.VerifyHashSignature(((byte[])(i)), ((System.Security.Cryptography.HashAlgorithm)(HashAlgorithm.Create(((string)(Licensing2.StringTable.Messages.GetString((int)11446)))))), ((byte[])(j)));
                 } catch
                 {
                     return false;
@@ -335,7 +335,7 @@ namespace Licensing2
                     j = (uint)(y ^ uint.MaxValue);
                 } else
                 {
-                    throw new System.InvalidOperationException(Licensing2.StringTable.Messages.FSDrTtM2cR((int)11456));
+                    throw new System.InvalidOperationException(Licensing2.StringTable.Messages.GetString((int)11456));
                 }
                 // The four bytes come out in host byte order, which is little-endian on usual
                 // Windows hardware.

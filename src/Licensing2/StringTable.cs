@@ -8,15 +8,5 @@ namespace Licensing2.StringTable
         {
             return id.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
-
-        public static string Get(int id)
-        {
-            return GetString(id);
-        }
-
-        public static string FSDrTtM2cR(int id)
-        {
-            return GetString(id);
-        }
     }
 }

@@ -57,7 +57,7 @@ namespace PelneTec
                 // Builds a sibling path from the directory of fileName, a fixed prefix, the file
                 // name without its first character, and a fixed suffix. An empty file name makes
                 // Substring(1) throw.
-                return FileFunctions.ParsePath(this.fileName) + StringResources.Lookup.FSDrTtM2cR(26) + FileFunctions.ParseFileName(this.fileName, true).Substring(1) + StringResources.Lookup.FSDrTtM2cR(50);
+                return FileFunctions.ParsePath(this.fileName) + StringResources.Lookup.GetString(26) + FileFunctions.ParseFileName(this.fileName, true).Substring(1) + StringResources.Lookup.GetString(50);
             }
         }
 
@@ -68,7 +68,7 @@ namespace PelneTec
             {
                 // Compares the extension of fileName case-sensitively with a fixed string, so the
                 // same extension in a different case does not match.
-                return FileFunctions.ParseFileExt(this.fileName) == StringResources.Lookup.FSDrTtM2cR(62);
+                return FileFunctions.ParseFileExt(this.fileName) == StringResources.Lookup.GetString(62);
             }
         }
 
@@ -111,16 +111,16 @@ namespace PelneTec
             get
             {
                 string text = this.symbol;
-                text = text.Replace(StringResources.Lookup.FSDrTtM2cR(72), StringResources.Lookup.FSDrTtM2cR(78));
-                text = text.Replace(StringResources.Lookup.FSDrTtM2cR(84), "");
-                text = text.Replace(StringResources.Lookup.FSDrTtM2cR(90), "");
-                text = text.Replace(StringResources.Lookup.FSDrTtM2cR(96), StringResources.Lookup.FSDrTtM2cR(102));
-                text = text.Replace(StringResources.Lookup.FSDrTtM2cR(108), StringResources.Lookup.FSDrTtM2cR(114));
-                text = text.Replace(StringResources.Lookup.FSDrTtM2cR(120), StringResources.Lookup.FSDrTtM2cR(126));
-                text = text.Replace(StringResources.Lookup.FSDrTtM2cR(132), StringResources.Lookup.FSDrTtM2cR(138));
-                text = text.Replace(StringResources.Lookup.FSDrTtM2cR(144), StringResources.Lookup.FSDrTtM2cR(150));
-                text = text.Replace(StringResources.Lookup.FSDrTtM2cR(156), StringResources.Lookup.FSDrTtM2cR(162));
-                text = text.Replace(StringResources.Lookup.FSDrTtM2cR(168), StringResources.Lookup.FSDrTtM2cR(174));
+                text = text.Replace(StringResources.Lookup.GetString(72), StringResources.Lookup.GetString(78));
+                text = text.Replace(StringResources.Lookup.GetString(84), "");
+                text = text.Replace(StringResources.Lookup.GetString(90), "");
+                text = text.Replace(StringResources.Lookup.GetString(96), StringResources.Lookup.GetString(102));
+                text = text.Replace(StringResources.Lookup.GetString(108), StringResources.Lookup.GetString(114));
+                text = text.Replace(StringResources.Lookup.GetString(120), StringResources.Lookup.GetString(126));
+                text = text.Replace(StringResources.Lookup.GetString(132), StringResources.Lookup.GetString(138));
+                text = text.Replace(StringResources.Lookup.GetString(144), StringResources.Lookup.GetString(150));
+                text = text.Replace(StringResources.Lookup.GetString(156), StringResources.Lookup.GetString(162));
+                text = text.Replace(StringResources.Lookup.GetString(168), StringResources.Lookup.GetString(174));
                 // Upper-casing comes last, so every pattern above is matched against the symbol's
                 // original casing, not the upper-cased text.
                 return text.ToUpper();
@@ -132,7 +132,7 @@ namespace PelneTec
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.Symbol + StringResources.Lookup.FSDrTtM2cR(180) + this.Name + StringResources.Lookup.FSDrTtM2cR(188);
+                return this.Symbol + StringResources.Lookup.GetString(180) + this.Name + StringResources.Lookup.GetString(188);
             }
         }
 
@@ -141,7 +141,7 @@ namespace PelneTec
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.Name + StringResources.Lookup.FSDrTtM2cR(194) + this.Symbol + StringResources.Lookup.FSDrTtM2cR(202);
+                return this.Name + StringResources.Lookup.GetString(194) + this.Symbol + StringResources.Lookup.GetString(202);
             }
         }
 

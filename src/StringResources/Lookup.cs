@@ -8,10 +8,5 @@ namespace StringResources
         {
             return id.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
-
-        public static string FSDrTtM2cR(int id)
-        {
-            return GetString(id);
-        }
     }
 }
