@@ -29,13 +29,13 @@ internal sealed partial class CsvDocument
             }
         }
 
-        public string QuotedField
+        public string Comment
         {
             get {
-                if ( ! hasQuotedField ) {
+                if ( ! hasComment ) {
                     return null;
                 }
-                return quotedField.ToString();
+                return comment.ToString();
             }
         }
 
@@ -91,7 +91,7 @@ internal sealed partial class CsvDocument
         }
 
         /// <summary>
-        /// Opens the file through a StreamReader that this instance owns and closes in Close2 or
+        /// Opens the file through a StreamReader that this instance owns and closes in Close or
         /// Dispose. EndOfStream starts true even before anything has been read.
         /// </summary>
         public CsvReader ( string path )
@@ -101,16 +101,16 @@ internal sealed partial class CsvDocument
             state = CsvDocument.ReaderState.Start;
             currentField = new System.Text.StringBuilder();
             rawRecord = new System.Text.StringBuilder();
-            quotedField = new System.Text.StringBuilder();
+            comment = new System.Text.StringBuilder();
             status = CsvDocument.ParseStatus.Ready;
             endOfStream = true;
-            separators = new char[] { ';' };
+            commentStarts = new char[] { ';' };
             delimiters = new char[] { '=' };
             reader = new System.IO.StreamReader(path);
         }
 
         /// <summary>
-        /// The given TextReader is not copied; Close2 and Dispose close it, so the caller must not
+        /// The given TextReader is not copied; Close and Dispose close it, so the caller must not
         /// keep using it afterwards.
         /// </summary>
         public CsvReader ( System.IO.TextReader textReader )
@@ -120,10 +120,10 @@ internal sealed partial class CsvDocument
             state = CsvDocument.ReaderState.Start;
             currentField = new System.Text.StringBuilder();
             rawRecord = new System.Text.StringBuilder();
-            quotedField = new System.Text.StringBuilder();
+            comment = new System.Text.StringBuilder();
             status = CsvDocument.ParseStatus.Ready;
             endOfStream = true;
-            separators = new char[] { ';' };
+            commentStarts = new char[] { ';' };
             delimiters = new char[] { '=' };
             reader = textReader;
         }
@@ -171,9 +171,9 @@ internal sealed partial class CsvDocument
 
         /// <summary>
         /// Buffers are cleared before the status becomes Closed, so CurrentField, RawRecord and
-        /// QuotedField read empty afterwards.
+        /// Comment read empty afterwards.
         /// </summary>
-        public void Close2 ( )
+        public void Close ( )
         {
             FlushCell();
             status = CsvDocument.ParseStatus.Closed;
@@ -237,9 +237,9 @@ internal sealed partial class CsvDocument
             // leaks into the next.
             currentField.Remove(0, currentField.Length);
             rawRecord.Remove(0, rawRecord.Length);
-            quotedField.Remove(0, quotedField.Length);
+            comment.Remove(0, comment.Length);
             state = CsvDocument.ReaderState.Start;
-            hasQuotedField = false;
+            hasComment = false;
         }
 
         private bool ParseCell ( )
@@ -247,12 +247,12 @@ internal sealed partial class CsvDocument
             bool result = true;
             // The next character is taken before the buffers are flushed, so it decides which
             // branch handles the new cell.
-            int next = juywsUyk8D();
+            int next = PeekChar();
             FlushCell();
-            if ( Y4xwpaEUVc(next) ) {
+            if ( IsCommentStart(next) ) {
                 state = CsvDocument.ReaderState.Start;
-                uPwwDUSw2M();
-                ParseQuotedCell();
+                ReadChar();
+                ParseComment();
                 return result;
             }
             switch ( next ) {
@@ -262,15 +262,15 @@ internal sealed partial class CsvDocument
             case '\t':
             case '\r':
             case ' ':
-                ofOwlECohN();
+                SkipChar();
                 // Leading tab, carriage return and space are skipped by recursing, and its result
                 // is returned, so end of input found after whitespace returns false.
                 return ParseCell();
             case '\n':
-                uPwwDUSw2M();
+                ReadChar();
                 return result;
             case '[':
-                HtKwHun0vn();
+                ReadSectionHeader();
                 return result;
             default:
                 ParseValue();
@@ -278,20 +278,20 @@ internal sealed partial class CsvDocument
             }
         }
 
-        private void ParseQuotedCell ( )
+        private void ParseComment ( )
         {
             int c = -1;
-            ofOwlECohN();
-            // Set before the loop so QuotedField returns text instead of null once quoting has
+            SkipChar();
+            // Set before the loop so Comment returns text instead of null once a comment has
             // begun.
-            hasQuotedField = true;
+            hasComment = true;
             do {
-                c = uPwwDUSw2M();
+                c = ReadChar();
                 // The character that ends the loop is appended as well; the trim afterwards
                 // removes it only if it is whitespace.
-                quotedField.Append((char)c);
-            } while ( ! cRgwjVbKXS(c) );
-            TrimBuffer(quotedField);
+                comment.Append((char)c);
+            } while ( ! IsEndOfLine(c) );
+            TrimBuffer(comment);
         }
 
         private void TrimBuffer ( System.Text.StringBuilder buffer )
@@ -308,22 +308,22 @@ internal sealed partial class CsvDocument
             int c = -1;
             state = CsvDocument.ReaderState.Value;
             while ( true ) {
-                c = juywsUyk8D();
+                c = PeekChar();
                 // This check runs before the next one, so a character matched by both ends the
                 // value and does not raise a parse error.
-                if ( zPLwqbgvOn(c) ) {
+                if ( IsDelimiter(c) ) {
                     break;
                 }
-                if ( cRgwjVbKXS(c) ) {
+                if ( IsEndOfLine(c) ) {
                     // The message is formatted with delimiters[0], the first configured key/value
                     // delimiter, '=' by default.
                     throw new CsvDocument.CsvParseException(this, string.Format(StringTable.Messages.GetString(11992), delimiters[0]));
                 }
-                currentField.Append((char)uPwwDUSw2M());
+                currentField.Append((char)ReadChar());
             }
-            uPwwDUSw2M();
-            zS7wGbFxCu();
-            jeUw1JVmFj();
+            ReadChar();
+            SkipBlanks();
+            ReadValueText();
             // Trimming runs last, after the closing calls, so the value never keeps spaces from
             // either side of the delimiter.
             TrimBuffer(currentField);

@@ -41,20 +41,20 @@ namespace Licensing2
             private ParseStatus status;
             private StringBuilder currentField;
             private StringBuilder rawRecord;
-            private StringBuilder quotedField;
-            private bool hasQuotedField;
+            private StringBuilder comment;
+            private bool hasComment;
             private int rowNumber;
             private int columnNumber;
             private bool trimFields;
             private bool endOfRow;
             private bool endOfStream;
             /// <summary>Characters that start a comment line.</summary>
-            private char[] separators;
+            private char[] commentStarts;
             /// <summary>Characters that end a field name and start its value.</summary>
             private char[] delimiters;
             private bool disposed;
 
-            private int juywsUyk8D()
+            private int PeekChar()
             {
                 return reader.Peek();
             }
@@ -63,7 +63,7 @@ namespace Licensing2
             /// Reads one character (-1 at the end of input) and keeps RowNumber and ColumnNumber
             /// at the position of the next character.
             /// </summary>
-            private int uPwwDUSw2M()
+            private int ReadChar()
             {
                 int c = reader.Read();
                 if (c == '\n')
@@ -78,22 +78,22 @@ namespace Licensing2
                 return c;
             }
 
-            private void ofOwlECohN()
+            private void SkipChar()
             {
-                uPwwDUSw2M();
+                ReadChar();
             }
 
-            private bool Y4xwpaEUVc(int c)
+            private bool IsCommentStart(int c)
             {
-                return c != -1 && Array.IndexOf(separators, (char)c) >= 0;
+                return c != -1 && Array.IndexOf(commentStarts, (char)c) >= 0;
             }
 
-            private bool cRgwjVbKXS(int c)
+            private bool IsEndOfLine(int c)
             {
                 return c == '\n' || c == -1;
             }
 
-            private bool zPLwqbgvOn(int c)
+            private bool IsDelimiter(int c)
             {
                 return c != -1 && Array.IndexOf(delimiters, (char)c) >= 0;
             }
@@ -102,17 +102,17 @@ namespace Licensing2
             /// Reads "[name]": the trimmed name goes to CurrentField and the state becomes
             /// EndOfRow. Whatever follows the ']' on that line is parsed as the next cell.
             /// </summary>
-            private void HtKwHun0vn()
+            private void ReadSectionHeader()
             {
-                uPwwDUSw2M();
+                ReadChar();
                 while (true)
                 {
-                    int c = juywsUyk8D();
-                    if (cRgwjVbKXS(c))
+                    int c = PeekChar();
+                    if (IsEndOfLine(c))
                     {
                         break;
                     }
-                    uPwwDUSw2M();
+                    ReadChar();
                     if (c == ']')
                     {
                         break;
@@ -126,13 +126,13 @@ namespace Licensing2
             /// <summary>
             /// Skips the blanks after the delimiter, up to the end of the line.
             /// </summary>
-            private void zS7wGbFxCu()
+            private void SkipBlanks()
             {
-                int c = juywsUyk8D();
+                int c = PeekChar();
                 while (c == ' ' || c == '\t')
                 {
-                    uPwwDUSw2M();
-                    c = juywsUyk8D();
+                    ReadChar();
+                    c = PeekChar();
                 }
             }
 
@@ -140,11 +140,11 @@ namespace Licensing2
             /// Reads the value to the end of the line into RawRecord, without the line end and
             /// trimmed.
             /// </summary>
-            private void jeUw1JVmFj()
+            private void ReadValueText()
             {
-                while (!cRgwjVbKXS(juywsUyk8D()))
+                while (!IsEndOfLine(PeekChar()))
                 {
-                    rawRecord.Append((char)uPwwDUSw2M());
+                    rawRecord.Append((char)ReadChar());
                 }
                 TrimBuffer(rawRecord);
             }

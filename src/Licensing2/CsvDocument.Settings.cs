@@ -48,9 +48,9 @@ namespace Licensing2
                         section.AddField(reader.CurrentField, reader.RawRecord, comment);
                         comment = "";
                     }
-                    else if (reader.QuotedField != null)
+                    else if (reader.Comment != null)
                     {
-                        comment = reader.QuotedField;
+                        comment = reader.Comment;
                     }
                 }
             }
