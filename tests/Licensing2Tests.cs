@@ -28,7 +28,7 @@ namespace MetaLib.Tests
 
                 foreach (HashAlgorithm hash in new HashAlgorithm[] { new MD5CryptoServiceProvider(), new SHA1CryptoServiceProvider() })
                 {
-                    byte[] signature = rsa.W2eWYmitCa(data, hash);
+                    byte[] signature = rsa.SignData(data, hash);
                     Assert.Equal(128, signature.Length);
                     Assert.True(rsa.VerifyHashSignature(data, hash, signature));
                     // The framework accepts it too, so the PKCS#1 block is the standard one.

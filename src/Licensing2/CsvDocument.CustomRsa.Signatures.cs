@@ -203,8 +203,8 @@ namespace Licensing2
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			protected	override void Dispose(bool	disposing)
 			{
-				cachedKey = null;
-				XJ0UrtrOJI = primeQ = expDP = expDQ = coeffQInv = dq = modulusN = null;
+				privateExponent = null;
+				modulus = exponent = primeP = primeQ = dp = dq = inverseQ = null;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -243,7 +243,7 @@ namespace Licensing2
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			private	string ConvertNumberToBase64(BigNumber	number)
 			{
-				byte[]	bytes = number.HQIUBG9u9y();
+				byte[]	bytes = number.ToByteArray();
 				return	Convert.ToBase64String(bytes);
 			}
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Numerics;
 using System.Security.Cryptography;
 using System.Xml;
 
@@ -28,24 +29,24 @@ namespace Licensing2
                 StringReader srXMLFile = new StringReader(xmlString);
                 XmlTextReader xtr = new XmlTextReader(srXMLFile);
                 xtr.DtdProcessing = DtdProcessing.Prohibit;
-                cachedKey = null;
-                XJ0UrtrOJI = primeQ = expDP = expDQ = coeffQInv = dq = modulusN = null;
+                privateExponent = null;
+                modulus = exponent = primeP = primeQ = dp = dq = inverseQ = null;
                 while (true)
                 {
-                    XmlNodeType xntOne = DiZPCYpdWVmHGC842qJ(xtr);
+                    XmlNodeType xntOne = xtr.MoveToContent();
                     if (xntOne == XmlNodeType.Element)
                     {
-                        string strElementName = (string)uyXDlYpahRnMY03Z99g(xtr);
-                        if (!TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10062), ref XJ0UrtrOJI)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10080), ref primeQ)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10100), ref expDP)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10106), ref expDQ)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10112), ref coeffQInv)
+                        string strElementName = xtr.Name;
+                        if (!TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10062), ref modulus)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10080), ref exponent)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10100), ref primeP)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10106), ref primeQ)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10112), ref dp)
                             && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10120), ref dq)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10128), ref modulusN)
-                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10148), ref cachedKey))
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10128), ref inverseQ)
+                            && !TryReadXmlNumber(xtr, strElementName, StringTable.Messages.GetString(10148), ref privateExponent))
                         {
-                            qHvb2HpD3mayCVaCb40(xtr);
+                            xtr.Read();
                         }
                     }
                     else if (xntOne == XmlNodeType.None)
@@ -54,7 +55,7 @@ namespace Licensing2
                     }
                     else if (xntOne == XmlNodeType.EndElement)
                     {
-                        wLYDidpHWZpT0OOeTib(xtr);
+                        xtr.ReadEndElement();
                     }
                     else
                     {
@@ -65,29 +66,29 @@ namespace Licensing2
 
             public override void ImportParameters(RSAParameters parameters)
             {
-                XJ0UrtrOJI = new BigNumber(parameters.Modulus);
-                primeQ = new BigNumber(parameters.Exponent);
-                expDP = !suIsCmpsJohZtagQPjX(parameters.P, null) ? new BigNumber(parameters.P) : null;
-                expDQ = !suIsCmpsJohZtagQPjX(parameters.Q, null) ? new BigNumber(parameters.Q) : null;
-                coeffQInv = !suIsCmpsJohZtagQPjX(parameters.DP, null) ? new BigNumber(parameters.DP) : null;
-                dq = !suIsCmpsJohZtagQPjX(parameters.DQ, null) ? new BigNumber(parameters.DQ) : null;
-                modulusN = !suIsCmpsJohZtagQPjX(parameters.InverseQ, null) ? new BigNumber(parameters.InverseQ) : null;
-                cachedKey = !ReferenceEquals(parameters.D, null) ? new BigNumber(parameters.D) : null;
+                modulus = new BigNumber(parameters.Modulus);
+                exponent = new BigNumber(parameters.Exponent);
+                primeP = !ReferenceEquals(parameters.P, null) ? new BigNumber(parameters.P) : null;
+                primeQ = !ReferenceEquals(parameters.Q, null) ? new BigNumber(parameters.Q) : null;
+                dp = !ReferenceEquals(parameters.DP, null) ? new BigNumber(parameters.DP) : null;
+                dq = !ReferenceEquals(parameters.DQ, null) ? new BigNumber(parameters.DQ) : null;
+                inverseQ = !ReferenceEquals(parameters.InverseQ, null) ? new BigNumber(parameters.InverseQ) : null;
+                privateExponent = !ReferenceEquals(parameters.D, null) ? new BigNumber(parameters.D) : null;
             }
 
             public override RSAParameters ExportParameters(bool includePrivateParameters)
             {
                 RSAParameters result = default(RSAParameters);
-                result.Modulus = (byte[])YhO8PVp39Q5kXZkIKSR(XJ0UrtrOJI);
-                result.Exponent = (byte[])YhO8PVp39Q5kXZkIKSR(primeQ);
+                result.Modulus = modulus.ToByteArray();
+                result.Exponent = exponent.ToByteArray();
                 if (includePrivateParameters)
                 {
-                    result.P = (byte[])YhO8PVp39Q5kXZkIKSR(expDP);
-                    result.Q = (byte[])YhO8PVp39Q5kXZkIKSR(expDQ);
-                    result.DP = (byte[])YhO8PVp39Q5kXZkIKSR(coeffQInv);
-                    result.DQ = (byte[])YhO8PVp39Q5kXZkIKSR(dq);
-                    result.InverseQ = (byte[])YhO8PVp39Q5kXZkIKSR(modulusN);
-                    result.D = (byte[])YhO8PVp39Q5kXZkIKSR(cachedKey);
+                    result.P = primeP.ToByteArray();
+                    result.Q = primeQ.ToByteArray();
+                    result.DP = dp.ToByteArray();
+                    result.DQ = dq.ToByteArray();
+                    result.InverseQ = inverseQ.ToByteArray();
+                    result.D = privateExponent.ToByteArray();
                 }
                 return result;
             }
@@ -98,17 +99,17 @@ namespace Licensing2
                 {
                     throw new ArgumentException(StringTable.Messages.GetString(10154));
                 }
-                if (suIsCmpsJohZtagQPjX(XJ0UrtrOJI, null))
+                if (ReferenceEquals(modulus, null))
                 {
                     throw new ArgumentException(StringTable.Messages.GetString(10226));
                 }
                 BigNumber bi = new BigNumber(rgb);
-                if (YxV5pCpjB3w78qNRopG(bi, XJ0UrtrOJI))
+                if (bi.Value >= modulus.Value)
                 {
                     throw new ArgumentException(StringTable.Messages.GetString(10252));
                 }
-                bi = (BigNumber)iJcBIQpEJJ0KSyI9oj4(bi, primeQ, XJ0UrtrOJI);
-                byte[] result = (byte[])YhO8PVp39Q5kXZkIKSR(bi);
+                bi = new BigNumber(BigInteger.ModPow(bi.Value, exponent.Value, modulus.Value));
+                byte[] result = bi.ToByteArray();
                 return PadToLength(result, keySize);
             }
 
@@ -118,32 +119,32 @@ namespace Licensing2
                 {
                     throw new ArgumentException(StringTable.Messages.GetString(10298));
                 }
-                if (suIsCmpsJohZtagQPjX(cachedKey, null))
+                if (ReferenceEquals(privateExponent, null))
                 {
                     throw new ArgumentException(StringTable.Messages.GetString(10370));
                 }
                 BigNumber bi = new BigNumber(rgb);
-                if (YxV5pCpjB3w78qNRopG(bi, XJ0UrtrOJI))
+                if (bi.Value >= modulus.Value)
                 {
                     throw new ArgumentException(StringTable.Messages.GetString(10412));
                 }
-                bi = (BigNumber)iJcBIQpEJJ0KSyI9oj4(bi, cachedKey, XJ0UrtrOJI);
-                byte[] result = (byte[])YhO8PVp39Q5kXZkIKSR(bi);
+                bi = new BigNumber(BigInteger.ModPow(bi.Value, privateExponent.Value, modulus.Value));
+                byte[] result = bi.ToByteArray();
                 return PadToLength(result, keySize);
             }
 
             public bool ValidatePrimes()
             {
-                BigNumber product = expDP * expDQ;
-                if (XXSCkqpyjVpLNooo3fb(product, XJ0UrtrOJI))
+                BigNumber product = primeP * primeQ;
+                if (product.Value != modulus.Value)
                 {
                     return false;
                 }
-                BigNumber first = expDP - (BigNumber)EkBW26poMy3I4N3BdSh(1);
-                BigNumber second = (BigNumber)NOFjAPpbS8uHR0Wqe55(expDQ, EkBW26poMy3I4N3BdSh(1));
-                BigNumber combined = (BigNumber)OEpjbopUYdp3onqSZYV(first, second);
-                BigNumber check = (BigNumber)Gp6lHwprwCu5Mms3KNq(primeQ, combined);
-                if (mRDrtgpxf863yKsCrnl(check, 1u))
+                BigNumber first = primeP - new BigNumber(1);
+                BigNumber second = primeQ - new BigNumber(1);
+                BigNumber combined = first * second;
+                BigNumber check = new BigNumber(BigInteger.GreatestCommonDivisor(exponent.Value, combined.Value));
+                if (check.Value != 1u)
                 {
                     return false;
                 }
@@ -168,7 +169,7 @@ namespace Licensing2
                 byte[] padding = new byte[padLength];
                 using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
                 {
-                    MaSEuVpq6JBwmed0YFJ(rng, padding);
+                    rng.GetBytes(padding);
                 }
                 for (int index = 0; index < padLength; index++)
                 {
@@ -181,9 +182,9 @@ namespace Licensing2
                         padding[index] = 1;
                     }
                 }
-                v9v3NcpwR74T9pRLOrk(padding, 0, block, 2, padLength);
+                Array.Copy(padding, 0, block, 2, padLength);
                 block[padLength + 2] = 0;
-                v9v3NcpwR74T9pRLOrk(rgb, 0, block, padLength + 3, dataLength);
+                Array.Copy(rgb, 0, block, padLength + 3, dataLength);
                 return EncryptRaw(block);
             }
 
@@ -217,11 +218,11 @@ namespace Licensing2
 
             public HashAlgorithmId ResolveHashIdentifier(string str)
             {
-                if (eW2cH8pn7R2ARqhJsXQ(str, CryptoConfig.MapNameToOID(StringTable.Messages.GetString(10714)), true) == 0)
+                if (string.Compare(str, CryptoConfig.MapNameToOID(StringTable.Messages.GetString(10714)), true) == 0)
                 {
                     return HashAlgorithmId.Md5;
                 }
-                if (string.Compare(str, (string)M4pPuRpOsyLuPH3qTEi(StringTable.Messages.GetString(10724)), true) == 0)
+                if (string.Compare(str, CryptoConfig.MapNameToOID(StringTable.Messages.GetString(10724)), true) == 0)
                 {
                     return HashAlgorithmId.Sha1;
                 }

@@ -342,14 +342,14 @@ namespace Licensing2
             private static byte[] TagPrefixA;
             private static byte[] TagPrefixB;
             private int keySize;
-            private CsvDocument.BigNumber XJ0UrtrOJI;
+            private CsvDocument.BigNumber modulus;
+            private CsvDocument.BigNumber exponent;
+            private CsvDocument.BigNumber primeP;
             private CsvDocument.BigNumber primeQ;
-            private CsvDocument.BigNumber expDP;
-            private CsvDocument.BigNumber expDQ;
-            private CsvDocument.BigNumber coeffQInv;
+            private CsvDocument.BigNumber dp;
             private CsvDocument.BigNumber dq;
-            private CsvDocument.BigNumber modulusN;
-            private CsvDocument.BigNumber cachedKey;
+            private CsvDocument.BigNumber inverseQ;
+            private CsvDocument.BigNumber privateExponent;
         }
     }
 }

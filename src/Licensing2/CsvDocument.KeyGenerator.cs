@@ -201,7 +201,7 @@ namespace Licensing2
             {
                 try
                 {
-                    return (byte[])e.W2eWYmitCa(((byte[])(i)), ((System.Security.Cryptography.HashAlgorithm)(HashAlgorithm.Create(((string)(Licensing2.StringTable.Messages.GetString((int)11436)))))));
+                    return (byte[])e.SignData(((byte[])(i)), ((System.Security.Cryptography.HashAlgorithm)(HashAlgorithm.Create(((string)(Licensing2.StringTable.Messages.GetString((int)11436)))))));
                 } catch
                 {
                     return new byte[0];
