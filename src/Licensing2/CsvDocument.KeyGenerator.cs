@@ -21,16 +21,16 @@ namespace Licensing2
                 {
                     // Input is trimmed first, so a key padded with spaces or a newline still
                     // matches the 32 and 96 length checks below.
-                    e = ((string)((System.String)e).Trim());
+                    e = e.Trim();
                     try
                     {
                         // An empty string yields a fresh random 32-byte key and a new RSA
                         // provider, and leaves the object marked not initialized.
-                        if (((bool)(((System.String)e) == string.Empty)))
+                        if (e == string.Empty)
                         {
                             i = new RNGCryptoServiceProvider();
-                            shyuZ0Ur78 = new byte[32];
-                            i.GetBytes(shyuZ0Ur78);
+                            keyBytes = new byte[32];
+                            i.GetBytes(keyBytes);
                             rsaProvider = new CsvDocument.CustomRsa();
                             isInitialized = false;
                             return;
@@ -38,24 +38,24 @@ namespace Licensing2
                         // A 32-character string is taken as raw key bytes. Each char is cast to
                         // byte, so only its low 8 bits survive. The RSA provider and the
                         // initialized flag are left as they were.
-                        if (((bool)(((System.String)e).Length == 32)))
+                        if (e.Length == 32)
                         {
-                            shyuZ0Ur78 = new byte[32];
-                            for (j = 0; ((bool)(j < 32)); j++)
+                            keyBytes = new byte[32];
+                            for (j = 0; j < 32; j++)
                             {
-                                shyuZ0Ur78[j] = ((byte)((char[])((System.String)e).ToCharArray())[j]);
+                                keyBytes[j] = (byte)e[j];
                             }
                             return;
                         }
                         // A 96-character string is 32 groups of three decimal digits, e.g. "065"
                         // becomes 65. A group above 255 or with non-digits makes Convert.ToByte
                         // throw, which lands in the random-key fallback below.
-                        if (((bool)(((System.String)e).Length == 96)))
+                        if (e.Length == 96)
                         {
-                            shyuZ0Ur78 = new byte[32];
-                            for (o = 0; ((bool)(o < 32)); o++)
+                            keyBytes = new byte[32];
+                            for (o = 0; o < 32; o++)
                             {
-                                shyuZ0Ur78[o] = ((byte)(System.Convert.ToByte(((string)((System.String)e).Substring((int)(o * 3), 3)))));
+                                keyBytes[o] = System.Convert.ToByte(e.Substring(o * 3, 3));
                             }
                             // Only this format marks the key as initialized.
                             isInitialized = true;
@@ -65,25 +65,25 @@ namespace Licensing2
                         // throw, and bad base64 throws too; both land in the fallback.
                         isInitialized = false;
                         x = e;
-                        y = ((string[])((System.String)x).Split(new char[] { '|' }));
-                        shyuZ0Ur78 = ((byte[])(System.Convert.FromBase64String(((System.String)y[0]))));
-                        rsaKeyXml = ((string)(y[1]));
+                        y = x.Split(new char[] { '|' });
+                        keyBytes = System.Convert.FromBase64String(y[0]);
+                        rsaKeyXml = y[1];
                         rsaProvider = new CsvDocument.CustomRsa();
-                        GetRsaProvider().FromXmlString(((string)rsaKeyXml));
+                        GetRsaProvider().FromXmlString(rsaKeyXml);
                         // If the stored XML differs in length from the public-only export, it is
                         // taken to carry private parts and is replaced by the full export. This
                         // keeps SaveToFile and ToString writing a consistent private key.
-                        if (((bool)(rsaKeyXml.Length != GetRsaProvider().ToXmlString(false).Length)))
+                        if (rsaKeyXml.Length != GetRsaProvider().ToXmlString(false).Length)
                         {
-                            rsaKeyXml = ((string)(GetRsaProvider().ToXmlString(true)));
+                            rsaKeyXml = GetRsaProvider().ToXmlString(true);
                         }
                     } catch
                     {
                         i = new RNGCryptoServiceProvider();
-                        shyuZ0Ur78 = new byte[32];
-                        i.GetBytes(shyuZ0Ur78);
+                        keyBytes = new byte[32];
+                        i.GetBytes(keyBytes);
                         rsaProvider = new CsvDocument.CustomRsa();
-                        rsaProvider.FromXmlString(((string)rsaKeyXml));
+                        rsaProvider.FromXmlString(rsaKeyXml);
                         isInitialized = false;
                     }
                 } catch
@@ -95,9 +95,9 @@ namespace Licensing2
             {
                 try
                 {
-                    using (StreamWriter i = new StreamWriter(((string)(e))))
+                    using (StreamWriter i = new StreamWriter(e))
                     {
-                        i.Write(((string)(System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.GetString((int)11408) + rsaKeyXml)));
+                        i.Write(System.Convert.ToBase64String(keyBytes) + StringTable.Messages.GetString(11408) + rsaKeyXml);
                     }
                 } catch
                 {
@@ -106,33 +106,33 @@ namespace Licensing2
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string ToString()
             {
-                return (string)((System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.GetString((int)11414) + rsaKeyXml));
+                return System.Convert.ToBase64String(keyBytes) + StringTable.Messages.GetString(11414) + rsaKeyXml;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public string ExportPublicKey()
             {
                 try
                 {
-                    return (string)(System.Convert.ToBase64String(((byte[])shyuZ0Ur78)) + Licensing2.StringTable.Messages.GetString((int)11420) + GetRsaProvider().ToXmlString(false));
+                    return System.Convert.ToBase64String(keyBytes) + StringTable.Messages.GetString(11420) + GetRsaProvider().ToXmlString(false);
                 } catch
                 {
-                    return (string)(System.Convert.ToBase64String(((byte[])shyuZ0Ur78)));
+                    return System.Convert.ToBase64String(keyBytes);
                 }
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public byte[] GetKeyBytes()
             {
-                return shyuZ0Ur78;
+                return keyBytes;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void SetKeyBytes(byte[] e)
             {
-                shyuZ0Ur78 = e;
+                keyBytes = e;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public bool GetIsInitialized()
             {
-                return (bool)isInitialized;
+                return isInitialized;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void SetIsInitialized(bool e)
@@ -145,16 +145,16 @@ namespace Licensing2
                 try
                 {
                     byte[] i = null;
-                    FileStream j = File.Open(((string)(e)), FileMode.Open, FileAccess.Read, FileShare.Read);
+                    FileStream j = File.Open(e, FileMode.Open, FileAccess.Read, FileShare.Read);
                     try
                     {
                         i = new byte[j.Length];
-                        j.Read(((byte[])(i)), (int)0, (int)i.Length);
+                        j.Read(i, 0, i.Length);
                     } finally
                     {
                         j.Close();
                     }
-                    return (byte[])i;
+                    return i;
                 } catch
                 {
                     return new byte[0];
@@ -166,12 +166,12 @@ namespace Licensing2
                 // These defaults keep ToString and SaveToFile from hitting null before a key is
                 // restored.
                 rsaKeyXml = "";
-                shyuZ0Ur78 = new byte[0];
+                keyBytes = new byte[0];
                 try
                 {
                     if (e == null)
-                        throw new ArgumentNullException(Licensing2.StringTable.Messages.GetString((int)11426));
-                    SetRsaProvider(((CsvDocument.CustomRsa)(e)));
+                        throw new ArgumentNullException(StringTable.Messages.GetString(11426));
+                    SetRsaProvider(e);
                     isInitialized = false;
                 } catch
                 {
@@ -182,7 +182,7 @@ namespace Licensing2
             {
                 try
                 {
-                    if (((bool)(rsaProvider == null)))
+                    if (rsaProvider == null)
                     {
                         rsaProvider = new CsvDocument.CustomRsa();
                     }
@@ -201,7 +201,7 @@ namespace Licensing2
             {
                 try
                 {
-                    return (byte[])e.SignData(((byte[])(i)), ((System.Security.Cryptography.HashAlgorithm)(HashAlgorithm.Create(((string)(Licensing2.StringTable.Messages.GetString((int)11436)))))));
+                    return e.SignData(i, HashAlgorithm.Create(StringTable.Messages.GetString(11436)));
                 } catch
                 {
                     return new byte[0];
@@ -212,7 +212,7 @@ namespace Licensing2
             {
                 try
                 {
-                    return (bool)e.VerifyHashSignature(((byte[])(i)), ((System.Security.Cryptography.HashAlgorithm)(HashAlgorithm.Create(((string)(Licensing2.StringTable.Messages.GetString((int)11446)))))), ((byte[])(j)));
+                    return e.VerifyHashSignature(i, HashAlgorithm.Create(StringTable.Messages.GetString(11446)), j);
                 } catch
                 {
                     return false;
@@ -241,12 +241,12 @@ namespace Licensing2
                 // The table is allocated here but stays zero until SetPolynomial runs.
                 // ComputeChecksum refuses to run before then.
                 crcTable = new uint[TableSize];
-                generatorPolynomial = (uint)DefaultPolynomial;
+                generatorPolynomial = DefaultPolynomial;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static bool GetTableReady()
             {
-                return (bool)tableReady;
+                return tableReady;
             }
             [System.CLSCompliant(false)]
             public static uint CurrentPolynomial
@@ -254,7 +254,7 @@ namespace Licensing2
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
                 get
                 {
-                    return (uint)generatorPolynomial;
+                    return generatorPolynomial;
                 }
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -266,11 +266,11 @@ namespace Licensing2
                 uint o;
                 // A later call with a different polynomial is silently ignored once the table
                 // exists.
-                if ((bool)tableReady)
+                if (tableReady)
                 {
                     return;
                 }
-                generatorPolynomial = (uint)e;
+                generatorPolynomial = e;
                 for (i = 0u; i < 256u; i++)
                 {
                     o = i;
@@ -279,39 +279,39 @@ namespace Licensing2
                     // 0x77073096.
                     for (j = 8u; j > 0u; j--)
                     {
-                        if ((bool)((o & 1u) == 1u))
+                        if ((o & 1u) == 1u)
                         {
-                            o = (uint)(o >> 1 ^ generatorPolynomial);
+                            o = o >> 1 ^ generatorPolynomial;
                         }
                         else
                         {
                             o >>= 1;
                         }
                     }
-                    crcTable[i] = (uint)o;
+                    crcTable[i] = o;
                 }
-                tableReady = (bool)true;
+                tableReady = true;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static void ProcessBytes(int e)
             {
                 byte[] i;
                 uint j;
-                i = (byte[])vcpNrBQ5MHOsIO125Vl(e);
-                j = p2II8hQWBpDlVhtqAlJ(i, 0);
-                eG1KPVQTbbqrFeqLZ9O(j);
+                i = BitConverter.GetBytes(e);
+                j = BitConverter.ToUInt32(i, 0);
+                SetPolynomial(j);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static void SetPolynomialFromLong(long e)
             {
                 // Keeps only the low 32 bits. For example, 0x1EDB88320 becomes 0xEDB88320.
                 uint i = (uint)(e & 4294967295L);
-                SetPolynomial(((uint)(i)));
+                SetPolynomial(i);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static void ResetToDefault()
             {
-                eG1KPVQTbbqrFeqLZ9O(((uint)DefaultPolynomial));
+                SetPolynomial(DefaultPolynomial);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static byte[] ComputeChecksum(byte[] e)
@@ -322,32 +322,32 @@ namespace Licensing2
                 uint y;
                 // Requires SetPolynomial to have run first, otherwise this throws
                 // InvalidOperationException.
-                if ((bool)tableReady)
+                if (tableReady)
                 {
                     // Start at all ones and invert at the end, as standard CRC-32 does. With the
                     // default polynomial, "123456789" gives 0xCBF43926.
-                    y = (uint)uint.MaxValue;
+                    y = uint.MaxValue;
                     // An empty array gives 0. A null array throws NullReferenceException.
-                    for (x = 0u; (bool)(x < (uint)e.Length); x++)
+                    for (x = 0u; x < e.Length; x++)
                     {
-                        y = (uint)(y >> 8 ^ crcTable[(int)((uint)(e[x]) ^ y & 255u)]);
+                        y = y >> 8 ^ crcTable[e[x] ^ y & 255u];
                     }
-                    j = (uint)(y ^ uint.MaxValue);
+                    j = y ^ uint.MaxValue;
                 } else
                 {
-                    throw new System.InvalidOperationException(Licensing2.StringTable.Messages.GetString((int)11456));
+                    throw new System.InvalidOperationException(StringTable.Messages.GetString(11456));
                 }
                 // The four bytes come out in host byte order, which is little-endian on usual
                 // Windows hardware.
-                i = System.BitConverter.GetBytes(((uint)(j)));
-                return (byte[])i;
+                i = System.BitConverter.GetBytes(j);
+                return i;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static byte[] DecryptToBytes(string e)
             {
                 // Encodes with ASCII, so every non-ASCII character becomes '?' before hashing.
                 // Strings that differ only in such characters give the same checksum.
-                return (byte[])ComputeChecksum(((byte[])(System.Text.Encoding.ASCII.GetBytes(((string)(e))))));
+                return ComputeChecksum(System.Text.Encoding.ASCII.GetBytes(e));
             }
         }
     }

@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.CompilerServices;
 
 namespace Licensing2
@@ -8,7 +7,7 @@ namespace Licensing2
         internal sealed partial class KeyGenerator
         {
             /// <summary>The 32 key bytes.</summary>
-            private byte[] shyuZ0Ur78;
+            private byte[] keyBytes;
             private CsvDocument.CustomRsa rsaProvider;
             private string rsaKeyXml;
             private bool isInitialized;
@@ -37,7 +36,7 @@ namespace Licensing2
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return shyuZ0Ur78.Length;
+                    return keyBytes.Length;
                 }
             }
 
@@ -46,29 +45,8 @@ namespace Licensing2
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return shyuZ0Ur78[index];
+                    return keyBytes[index];
                 }
-            }
-        }
-
-        internal sealed partial class Crc32
-        {
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            private static void eG1KPVQTbbqrFeqLZ9O(uint e)
-            {
-                SetPolynomial(e);
-            }
-
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            private static object vcpNrBQ5MHOsIO125Vl(int e)
-            {
-                return BitConverter.GetBytes(e);
-            }
-
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            private static uint p2II8hQWBpDlVhtqAlJ(byte[] e, int i)
-            {
-                return BitConverter.ToUInt32(e, i);
             }
         }
 
