@@ -30,7 +30,7 @@ namespace Licensing2
         private static bool CompositeKeyLoaded;
         private static string LazyValue = "";
         private static bool LazyValueLoaded;
-        private static string aKdWONH6lK = "";
+        private static string CachedValue = "";
         private static bool CachedValueLoaded;
         private static string DeferredValue = "";
         private static bool DeferredValueLoaded;

@@ -261,10 +261,10 @@ namespace Licensing2
             {
                 // Like ReadLazyValue, a throw here leaves CachedValueLoaded false, so the value is
                 // fetched again on the next call.
-                aKdWONH6lK = (string)InvokeDispatchFive();
+                CachedValue = (string)InvokeDispatchFive();
                 CachedValueLoaded = true;
             }
-            return aKdWONH6lK;
+            return CachedValue;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
