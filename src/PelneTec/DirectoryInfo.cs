@@ -1,10 +1,5 @@
 using System.ComponentModel;
 using System.IO;
-using System.Windows.Forms;
-using System.Reflection.Emit;
-using System.DirectoryServices;
-using System.Security.Cryptography;
-using System.Resources;
 using System.Runtime.CompilerServices;
 
 namespace PelneTec

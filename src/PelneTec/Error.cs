@@ -1,9 +1,4 @@
 using System.ComponentModel;
-using System.Windows.Forms;
-using System.Reflection.Emit;
-using System.DirectoryServices;
-using System.Security.Cryptography;
-using System.Resources;
 using System.Runtime.CompilerServices;
 
 namespace PelneTec

@@ -4,16 +4,14 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.Collections;
 using System.DirectoryServices;
-using System.Collections.Generic;
 
 namespace PelneTec.UI
 {
 	[LicenseProvider(typeof(LicenseHolder.BrowserLicenseProvider))]
 	public class frmMSBrowser : Form
 	{
-		IContainer components = default(IContainer);
+		IContainer components = null;
 
 
 		DirectorySearcher directorySearcher;
@@ -45,7 +43,7 @@ namespace PelneTec.UI
 		{
 			if (disposing)
 			{
-				if (!(components == null))
+				if (components != null)
 				{
 					components.Dispose();
 				}
@@ -273,28 +271,16 @@ namespace PelneTec.UI
 				return;
 			}
 			lvSecurities.BeginUpdate();
-			IEnumerator<Security> enumerator = metaLib.Securities.GetEnumerator();
-			try
+			foreach (Security security in metaLib.Securities)
 			{
-				while (enumerator.MoveNext())
-				{
-					Security security = enumerator.Current;
-					ListViewItem item = lvSecurities.Items.Add(security.Name);
-					// The Security is kept on the item so selection and OK can read it back
-					// without a second lookup.
-					item.Tag = security;
-					item.SubItems.Add(security.Symbol);
-					item.SubItems.Add(security.Periodicity.ToString());
-					item.SubItems.Add(security.StartDate.Date.ToShortDateString());
-					item.SubItems.Add(security.LastDate.Date.ToShortDateString());
-				}
-			}
-			finally
-			{
-				if (enumerator != null)
-				{
-					enumerator.Dispose();
-				}
+				ListViewItem item = lvSecurities.Items.Add(security.Name);
+				// The Security is kept on the item so selection and OK can read it back
+				// without a second lookup.
+				item.Tag = security;
+				item.SubItems.Add(security.Symbol);
+				item.SubItems.Add(security.Periodicity.ToString());
+				item.SubItems.Add(security.StartDate.Date.ToShortDateString());
+				item.SubItems.Add(security.LastDate.Date.ToShortDateString());
 			}
 			lvSecurities.EndUpdate();
 		}
@@ -306,7 +292,7 @@ namespace PelneTec.UI
 
 		private void ShowSelectedFile()
 		{
-			Security selected = default(Security);
+			Security selected;
 			if (lvSecurities.SelectedItems.Count > 0)
 			{
 				selected = (Security)lvSecurities.SelectedItems[0].Tag;
