@@ -108,7 +108,7 @@ namespace Licensing2
                     if (mo[StringTable.Messages.GetString
                         (8802)]
                         != null)
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (8830)
                             ,
@@ -116,7 +116,7 @@ namespace Licensing2
                             (8858)].ToString()
                             , "");
                     else
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (8886)
                             , "", "");
@@ -124,7 +124,7 @@ namespace Licensing2
                     if (mo[StringTable.Messages.GetString
                         (8914)]
                         != null)
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (8932)
                             ,
@@ -132,7 +132,7 @@ namespace Licensing2
                             (8950)].ToString()
                             , "");
                     else
-                        entry.AddItem(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (8968), 
                             ""
@@ -141,7 +141,7 @@ namespace Licensing2
                     if (mo[StringTable.Messages.GetString
                         (8986)]
                         != null)
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (9024)
                             , 
@@ -151,7 +151,7 @@ namespace Licensing2
                                 .ToString() 
                                 , "");
                     else
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (9100)
                             , "", "");
@@ -190,7 +190,7 @@ namespace Licensing2
                         (9186)] 
                         != null)
                         
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (9214)
                             ,
@@ -198,7 +198,7 @@ namespace Licensing2
                             (9242)].ToString()
                             , "");
                     else
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (9270)
                             , "", "");
@@ -234,7 +234,7 @@ namespace Licensing2
                     if (mo[StringTable.Messages.GetString
                         (9354)]
                         != null)
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (9382)
                             , 
@@ -246,7 +246,7 @@ namespace Licensing2
                             ""
                             );
                     else
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (9438)
                             , "", "");
@@ -254,7 +254,7 @@ namespace Licensing2
                     if (mo[StringTable.Messages.GetString
                         (9466)] 
                         != null)
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (9478)
                             ,
@@ -262,7 +262,7 @@ namespace Licensing2
                             (9490)].ToString()
                             , "" );
                     else
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (9502)
                             , "", "" );
@@ -271,7 +271,7 @@ namespace Licensing2
                         (9514)] 
                         != null)
                         
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (9540)
                             ,
@@ -279,7 +279,7 @@ namespace Licensing2
                             (9566)].ToString()
                             , "" );
                     else
-                        entry.AddValue(
+                        entry.AddField(
                             StringTable.Messages.GetString
                             (9592)
                             , "", "" );

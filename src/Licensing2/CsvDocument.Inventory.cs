@@ -143,7 +143,7 @@ namespace Licensing2
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static byte[] ComputeHashAndWipe(string text)
+        public static byte[] ComputeReversedHash(string text)
         {
             var bytes = GetTextEncoding().GetBytes(text);
             // The encoded bytes are reversed before hashing, so this digest differs from

@@ -233,7 +233,7 @@ namespace Licensing2
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object ToSeedBytes(object e)
             {
-                return CsvDocument.Crc32.DecryptToBytes((string) e);
+                return CsvDocument.Crc32.ComputeTextChecksum((string) e);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object ConcatStrings(object e, object i)
@@ -292,7 +292,7 @@ namespace Licensing2
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object ToKeyBytes(object e)
             {
-                return CsvDocument.ComputeHashAndWipe((string) e);
+                return CsvDocument.ComputeReversedHash((string) e);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object GetKeyPartF(bool e, bool i, bool j, bool o)

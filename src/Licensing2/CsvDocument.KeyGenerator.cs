@@ -293,7 +293,7 @@ namespace Licensing2
                 tableReady = true;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public static void ProcessBytes(int e)
+            public static void SetPolynomialFromInt(int e)
             {
                 byte[] i;
                 uint j;
@@ -343,7 +343,7 @@ namespace Licensing2
                 return i;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public static byte[] DecryptToBytes(string e)
+            public static byte[] ComputeTextChecksum(string e)
             {
                 // Encodes with ASCII, so every non-ASCII character becomes '?' before hashing.
                 // Strings that differ only in such characters give the same checksum.

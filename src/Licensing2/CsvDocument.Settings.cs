@@ -165,21 +165,6 @@ namespace Licensing2
                 SetValue(name, value, comment);
             }
 
-            public void AddValue(string name, string value, string comment)
-            {
-                SetValue(name, value, comment);
-            }
-
-            public void AddItem(string name, string value, string comment)
-            {
-                SetValue(name, value, comment);
-            }
-
-            public void TableX(string name, string value, string comment)
-            {
-                SetValue(name, value, comment);
-            }
-
             /// <summary>
             /// The field's value, or null when the section has no field of that name.
             /// </summary>
