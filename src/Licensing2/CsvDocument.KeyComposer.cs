@@ -15,10 +15,10 @@ namespace Licensing2
             /// always give the same key, because nothing here adds state beyond the Crc32 reset.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static string BuildPrimaryKey(bool e, bool i, bool j, bool o)
+            internal static string BuildPrimaryKey(bool useFirst, bool useSecond, bool useThird, bool useFourth)
             {
                 string x;
-                x = GetKeyPartA(e, i, j, o) as string;
+                x = GetKeyPartA(useFirst, useSecond, useThird, useFourth) as string;
                 byte[] keyBytes = ToKeyBytes(x) as byte[];
                 // Crc32 state is reset between deriving the key bytes and the seed bytes, so the
                 // seed depends only on x and not on whatever ToKeyBytes left behind. Moving or
@@ -60,10 +60,10 @@ namespace Licensing2
             /// string and the format and separator strings differ.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static string BuildSecondaryKey(bool e, bool i, bool j, bool o)
+            internal static string BuildSecondaryKey(bool useFirst, bool useSecond, bool useThird, bool useFourth)
             {
                 string x;
-                x = GetKeyPartB(e, i, j, o) as string;
+                x = GetKeyPartB(useFirst, useSecond, useThird, useFourth) as string;
                 byte[] keyBytes = ToKeyBytes(x) as byte[];
                 ReinitializeState();
                 byte[] seedBytes = ToSeedBytes(x) as byte[];
@@ -94,10 +94,10 @@ namespace Licensing2
             /// Works the same way as BuildPrimaryKey, but starts from GetKeyPartF.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static string BuildTertiaryKey(bool e, bool i, bool j, bool o)
+            internal static string BuildTertiaryKey(bool useFirst, bool useSecond, bool useThird, bool useFourth)
             {
                 string x;
-                x = GetKeyPartF(e, i, j, o) as string;
+                x = GetKeyPartF(useFirst, useSecond, useThird, useFourth) as string;
                 byte[] keyBytes = ToKeyBytes(x) as byte[];
                 ReinitializeState();
                 byte[] seedBytes = ToSeedBytes(x) as byte[];
@@ -131,27 +131,27 @@ namespace Licensing2
                 InitializeInstance(this);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public static string ColorToHex(System.Drawing.Color e)
+            public static string ColorToHex(System.Drawing.Color color)
             {
                 // The three parts are joined with no separator. HexToColor can read the result
                 // back only if each component formats to exactly three characters.
-                return (string)JoinThreeStrings(e.R.ToString(StringTable.Messages.GetString(9946)), e.G.ToString(StringTable.Messages.GetString(9954)), e.B.ToString(StringTable.Messages.GetString(9962)));
+                return (string)JoinThreeStrings(color.R.ToString(StringTable.Messages.GetString(9946)), color.G.ToString(StringTable.Messages.GetString(9954)), color.B.ToString(StringTable.Messages.GetString(9962)));
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public static System.Drawing.Color HexToColor(string e)
+            public static System.Drawing.Color HexToColor(string text)
             {
                 // The input must hold at least nine characters, or Substring throws. Each
                 // three-character slice is parsed as a decimal byte, so "255128000" gives R=255,
                 // G=128, B=0. A slice above 255 throws OverflowException, and a slice that is not
                 // a number throws FormatException.
-                return MakeColor(ToByteValue(SubstringOf(e, 0, 3)), ToByteValue(SubstringOf(e, 3, 3)), ToByteValue(SubstringOf(e, 6, 3)));
+                return MakeColor(ToByteValue(SubstringOf(text, 0, 3)), ToByteValue(SubstringOf(text, 3, 3)), ToByteValue(SubstringOf(text, 6, 3)));
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public static void DrawIconOrigin(Icon e, Graphics i)
+            public static void DrawIconOrigin(Icon icon, Graphics graphics)
             {
                 // Draws the icon with its upper-left corner at (0, 0) of the Graphics surface. Any
                 // transform already set on the Graphics still applies.
-                DrawIconInternal(i, e, 0, 0);
+                DrawIconInternal(graphics, icon, 0, 0);
             }
             /// <summary>
             /// Returns the one cached key and computes it at most once. A failed attempt stores the
@@ -221,9 +221,9 @@ namespace Licensing2
                 IsEnabled = false;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object ToHashBytes(object e)
+            internal static object ToHashBytes(object text)
             {
-                return CsvDocument.ComputeHashBytes((string) e);
+                return CsvDocument.ComputeHashBytes((string) text);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void ReinitializeState()
@@ -231,28 +231,28 @@ namespace Licensing2
                 CsvDocument.Crc32.ResetToDefault();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object ToSeedBytes(object e)
+            internal static object ToSeedBytes(object text)
             {
-                return CsvDocument.Crc32.ComputeTextChecksum((string) e);
+                return CsvDocument.Crc32.ComputeTextChecksum((string) text);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object ConcatStrings(object e, object i)
+            internal static object ConcatStrings(object first, object second)
             {
-                return string.Concat((string) e, (string) i);
+                return string.Concat((string) first, (string) second);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object SubstringOf(object e, int i, int j)
+            internal static object SubstringOf(object text, int start, int length)
             {
                 // The casts and Substring throw on a non-string or an out-of-range window. This
                 // helper does not clamp the window.
-                return ((string) e).Substring(i, j);
+                return ((string) text).Substring(start, length);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object JoinSegments(object e)
+            internal static object JoinSegments(object segments)
             {
                 // string.Concat treats null elements as empty, so an unset slot would just shorten
                 // the key instead of throwing.
-                return string.Concat((string[]) e);
+                return string.Concat((string[]) segments);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static bool AlwaysTrue()
@@ -265,39 +265,39 @@ namespace Licensing2
                 return false;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetKeyPartA(bool e, bool i, bool j, bool o)
+            internal static object GetKeyPartA(bool useFirst, bool useSecond, bool useThird, bool useFourth)
             {
-                return CsvDocument.BuildAlternateFlagString(e, i, j, o);
+                return CsvDocument.BuildAlternateFlagString(useFirst, useSecond, useThird, useFourth);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetKeyPartB(bool e, bool i, bool j, bool o)
+            internal static object GetKeyPartB(bool useFirst, bool useSecond, bool useThird, bool useFourth)
             {
-                return CsvDocument.BuildPlainKey(e, i, j, o);
+                return CsvDocument.BuildPlainKey(useFirst, useSecond, useThird, useFourth);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetKeyPartC(bool e, bool i, bool j, bool o)
+            internal static object GetKeyPartC(bool useFirst, bool useSecond, bool useThird, bool useFourth)
             {
-                return CsvDocument.BuildMd5Token(e, i, j, o);
+                return CsvDocument.BuildMd5Token(useFirst, useSecond, useThird, useFourth);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetKeyPartD(bool e, bool i, bool j, bool o)
+            internal static object GetKeyPartD(bool useFirst, bool useSecond, bool useThird, bool useFourth)
             {
-                return CsvDocument.BuildMd5Signature(e, i, j, o);
+                return CsvDocument.BuildMd5Signature(useFirst, useSecond, useThird, useFourth);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetKeyPartE(bool e, bool i, bool j, bool o)
+            internal static object GetKeyPartE(bool useFirst, bool useSecond, bool useThird, bool useFourth)
             {
-                return CsvDocument.BuildFlagString(e, i, j, o);
+                return CsvDocument.BuildFlagString(useFirst, useSecond, useThird, useFourth);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object ToKeyBytes(object e)
+            internal static object ToKeyBytes(object text)
             {
-                return CsvDocument.ComputeReversedHash((string) e);
+                return CsvDocument.ComputeReversedHash((string) text);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetKeyPartF(bool e, bool i, bool j, bool o)
+            internal static object GetKeyPartF(bool useFirst, bool useSecond, bool useThird, bool useFourth)
             {
-                return CsvDocument.BuildSeedText(e, i, j, o);
+                return CsvDocument.BuildSeedText(useFirst, useSecond, useThird, useFourth);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void InitializeDiagnostics()
@@ -305,34 +305,34 @@ namespace Licensing2
                 Entropy.NoOpPlaceholder.DoNothing();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object JoinThreeStrings(object e, object i, object j)
+            internal static object JoinThreeStrings(object first, object second, object third)
             {
-                return string.Concat((string) e, (string) i, (string) j);
+                return string.Concat((string) first, (string) second, (string) third);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static byte ToByteValue(object e)
+            internal static byte ToByteValue(object text)
             {
                 // Convert.ToByte(string) returns 0 for null and throws on text outside 0 to 255.
-                return System.Convert.ToByte((string) e);
+                return System.Convert.ToByte((string) text);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static System.Drawing.Color MakeColor(int e, int i, int j)
+            internal static System.Drawing.Color MakeColor(int red, int green, int blue)
             {
                 // Color.FromArgb with three arguments gives an opaque colour (alpha 255). Each
                 // argument must be in 0 to 255, or ArgumentException is thrown.
-                return System.Drawing.Color.FromArgb(e, i, j);
+                return System.Drawing.Color.FromArgb(red, green, blue);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void DrawIconInternal(object e, object i, int j, int o)
+            internal static void DrawIconInternal(object graphics, object icon, int x, int y)
             {
-                ((System.Drawing.Graphics) e).DrawIcon((System.Drawing.Icon) i, j, o);
+                ((System.Drawing.Graphics) graphics).DrawIcon((System.Drawing.Icon) icon, x, y);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static int GetStringLength(object e)
+            internal static int GetStringLength(object text)
             {
                 // A null argument throws NullReferenceException here, so callers must keep the
                 // value non-null.
-                return ((string) e).Length;
+                return ((string) text).Length;
             }
         }
         internal partial class CustomRsa : System.Security.Cryptography.RSA

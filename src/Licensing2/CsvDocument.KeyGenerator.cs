@@ -10,27 +10,26 @@ namespace Licensing2
         internal sealed partial class KeyGenerator
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal void RestoreKey(string e)
+            internal void RestoreKey(string keyText)
             {
-                RNGCryptoServiceProvider i;
+                RNGCryptoServiceProvider random;
                 int j;
                 int o;
-                string x;
-                string[] y;
+                string[] parts;
                 try
                 {
                     // Input is trimmed first, so a key padded with spaces or a newline still
                     // matches the 32 and 96 length checks below.
-                    e = e.Trim();
+                    keyText = keyText.Trim();
                     try
                     {
                         // An empty string yields a fresh random 32-byte key and a new RSA
                         // provider, and leaves the object marked not initialized.
-                        if (e == string.Empty)
+                        if (keyText == string.Empty)
                         {
-                            i = new RNGCryptoServiceProvider();
+                            random = new RNGCryptoServiceProvider();
                             keyBytes = new byte[32];
-                            i.GetBytes(keyBytes);
+                            random.GetBytes(keyBytes);
                             rsaProvider = new CsvDocument.CustomRsa();
                             isInitialized = false;
                             return;
@@ -38,24 +37,24 @@ namespace Licensing2
                         // A 32-character string is taken as raw key bytes. Each char is cast to
                         // byte, so only its low 8 bits survive. The RSA provider and the
                         // initialized flag are left as they were.
-                        if (e.Length == 32)
+                        if (keyText.Length == 32)
                         {
                             keyBytes = new byte[32];
                             for (j = 0; j < 32; j++)
                             {
-                                keyBytes[j] = (byte)e[j];
+                                keyBytes[j] = (byte)keyText[j];
                             }
                             return;
                         }
                         // A 96-character string is 32 groups of three decimal digits, e.g. "065"
                         // becomes 65. A group above 255 or with non-digits makes Convert.ToByte
                         // throw, which lands in the random-key fallback below.
-                        if (e.Length == 96)
+                        if (keyText.Length == 96)
                         {
                             keyBytes = new byte[32];
                             for (o = 0; o < 32; o++)
                             {
-                                keyBytes[o] = System.Convert.ToByte(e.Substring(o * 3, 3));
+                                keyBytes[o] = System.Convert.ToByte(keyText.Substring(o * 3, 3));
                             }
                             // Only this format marks the key as initialized.
                             isInitialized = true;
@@ -64,10 +63,9 @@ namespace Licensing2
                         // Any other input must be "base64 key|RSA XML". A missing '|' makes y[1]
                         // throw, and bad base64 throws too; both land in the fallback.
                         isInitialized = false;
-                        x = e;
-                        y = x.Split(new char[] { '|' });
-                        keyBytes = System.Convert.FromBase64String(y[0]);
-                        rsaKeyXml = y[1];
+                        parts = keyText.Split(new char[] { '|' });
+                        keyBytes = System.Convert.FromBase64String(parts[0]);
+                        rsaKeyXml = parts[1];
                         rsaProvider = new CsvDocument.CustomRsa();
                         GetRsaProvider().FromXmlString(rsaKeyXml);
                         // If the stored XML differs in length from the public-only export, it is
@@ -79,9 +77,9 @@ namespace Licensing2
                         }
                     } catch
                     {
-                        i = new RNGCryptoServiceProvider();
+                        random = new RNGCryptoServiceProvider();
                         keyBytes = new byte[32];
-                        i.GetBytes(keyBytes);
+                        random.GetBytes(keyBytes);
                         rsaProvider = new CsvDocument.CustomRsa();
                         rsaProvider.FromXmlString(rsaKeyXml);
                         isInitialized = false;
@@ -91,13 +89,13 @@ namespace Licensing2
                 }
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal void SaveToFile(string e)
+            internal void SaveToFile(string path)
             {
                 try
                 {
-                    using (StreamWriter i = new StreamWriter(e))
+                    using (StreamWriter writer = new StreamWriter(path))
                     {
-                        i.Write(System.Convert.ToBase64String(keyBytes) + StringTable.Messages.GetString(11408) + rsaKeyXml);
+                        writer.Write(System.Convert.ToBase64String(keyBytes) + StringTable.Messages.GetString(11408) + rsaKeyXml);
                     }
                 } catch
                 {
@@ -125,9 +123,9 @@ namespace Licensing2
                 return keyBytes;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void SetKeyBytes(byte[] e)
+            public void SetKeyBytes(byte[] bytes)
             {
-                keyBytes = e;
+                keyBytes = bytes;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public bool GetIsInitialized()
@@ -135,33 +133,33 @@ namespace Licensing2
                 return isInitialized;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void SetIsInitialized(bool e)
+            public void SetIsInitialized(bool value)
             {
-                isInitialized = e;
+                isInitialized = value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            private static byte[] ReadFileBytes(string e)
+            private static byte[] ReadFileBytes(string path)
             {
                 try
                 {
-                    byte[] i = null;
-                    FileStream j = File.Open(e, FileMode.Open, FileAccess.Read, FileShare.Read);
+                    byte[] bytes = null;
+                    FileStream stream = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read);
                     try
                     {
-                        i = new byte[j.Length];
-                        j.Read(i, 0, i.Length);
+                        bytes = new byte[stream.Length];
+                        stream.Read(bytes, 0, bytes.Length);
                     } finally
                     {
-                        j.Close();
+                        stream.Close();
                     }
-                    return i;
+                    return bytes;
                 } catch
                 {
                     return new byte[0];
                 }
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public KeyGenerator(CsvDocument.CustomRsa e)
+            public KeyGenerator(CsvDocument.CustomRsa rsa)
             {
                 // These defaults keep ToString and SaveToFile from hitting null before a key is
                 // restored.
@@ -169,9 +167,9 @@ namespace Licensing2
                 keyBytes = new byte[0];
                 try
                 {
-                    if (e == null)
+                    if (rsa == null)
                         throw new ArgumentNullException(StringTable.Messages.GetString(11426));
-                    SetRsaProvider(e);
+                    SetRsaProvider(rsa);
                     isInitialized = false;
                 } catch
                 {
@@ -192,27 +190,27 @@ namespace Licensing2
                 return rsaProvider;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void SetRsaProvider(CsvDocument.CustomRsa e)
+            public void SetRsaProvider(CsvDocument.CustomRsa rsa)
             {
-                rsaProvider = e;
+                rsaProvider = rsa;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static byte[] ComputeSignature(CsvDocument.CustomRsa e, byte[] i)
+            internal static byte[] ComputeSignature(CsvDocument.CustomRsa rsa, byte[] data)
             {
                 try
                 {
-                    return e.SignData(i, HashAlgorithm.Create(StringTable.Messages.GetString(11436)));
+                    return rsa.SignData(data, HashAlgorithm.Create(StringTable.Messages.GetString(11436)));
                 } catch
                 {
                     return new byte[0];
                 }
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static bool VerifySignature(CsvDocument.CustomRsa e, byte[] i, byte[] j)
+            internal static bool VerifySignature(CsvDocument.CustomRsa rsa, byte[] data, byte[] signature)
             {
                 try
                 {
-                    return e.VerifyHashSignature(i, HashAlgorithm.Create(StringTable.Messages.GetString(11446)), j);
+                    return rsa.VerifyHashSignature(data, HashAlgorithm.Create(StringTable.Messages.GetString(11446)), signature);
                 } catch
                 {
                     return false;
@@ -259,54 +257,54 @@ namespace Licensing2
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             [System.CLSCompliant(false)]
-            public static void SetPolynomial(uint e)
+            public static void SetPolynomial(uint polynomial)
             {
                 uint i;
                 uint j;
-                uint o;
+                uint entry;
                 // A later call with a different polynomial is silently ignored once the table
                 // exists.
                 if (tableReady)
                 {
                     return;
                 }
-                generatorPolynomial = e;
-                for (i = 0u; i < 256u; i++)
+                generatorPolynomial = polynomial;
+                for (i = 0u; i < TableSize; i++)
                 {
-                    o = i;
+                    entry = i;
                     // Reflected table build: eight shifts per entry, XOR-ing in the polynomial
                     // when the low bit is set. With the default polynomial, entry 1 becomes
                     // 0x77073096.
                     for (j = 8u; j > 0u; j--)
                     {
-                        if ((o & 1u) == 1u)
+                        if ((entry & 1u) == 1u)
                         {
-                            o = o >> 1 ^ generatorPolynomial;
+                            entry = entry >> 1 ^ generatorPolynomial;
                         }
                         else
                         {
-                            o >>= 1;
+                            entry >>= 1;
                         }
                     }
-                    crcTable[i] = o;
+                    crcTable[i] = entry;
                 }
                 tableReady = true;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public static void SetPolynomialFromInt(int e)
+            public static void SetPolynomialFromInt(int value)
             {
-                byte[] i;
-                uint j;
-                i = BitConverter.GetBytes(e);
-                j = BitConverter.ToUInt32(i, 0);
-                SetPolynomial(j);
+                byte[] bytes;
+                uint polynomial;
+                bytes = BitConverter.GetBytes(value);
+                polynomial = BitConverter.ToUInt32(bytes, 0);
+                SetPolynomial(polynomial);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public static void SetPolynomialFromLong(long e)
+            public static void SetPolynomialFromLong(long value)
             {
                 // Keeps only the low 32 bits. For example, 0x1EDB88320 becomes 0xEDB88320.
-                uint i = (uint)(e & 4294967295L);
-                SetPolynomial(i);
+                uint polynomial = (uint)(value & uint.MaxValue);
+                SetPolynomial(polynomial);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static void ResetToDefault()
@@ -314,40 +312,40 @@ namespace Licensing2
                 SetPolynomial(DefaultPolynomial);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public static byte[] ComputeChecksum(byte[] e)
+            public static byte[] ComputeChecksum(byte[] data)
             {
-                byte[] i;
-                uint j;
-                uint x;
-                uint y;
+                byte[] result;
+                uint checksum;
+                uint index;
+                uint crc;
                 // Requires SetPolynomial to have run first, otherwise this throws
                 // InvalidOperationException.
                 if (tableReady)
                 {
                     // Start at all ones and invert at the end, as standard CRC-32 does. With the
                     // default polynomial, "123456789" gives 0xCBF43926.
-                    y = uint.MaxValue;
+                    crc = uint.MaxValue;
                     // An empty array gives 0. A null array throws NullReferenceException.
-                    for (x = 0u; x < e.Length; x++)
+                    for (index = 0u; index < data.Length; index++)
                     {
-                        y = y >> 8 ^ crcTable[e[x] ^ y & 255u];
+                        crc = crc >> 8 ^ crcTable[data[index] ^ crc & 255u];
                     }
-                    j = y ^ uint.MaxValue;
+                    checksum = crc ^ uint.MaxValue;
                 } else
                 {
                     throw new System.InvalidOperationException(StringTable.Messages.GetString(11456));
                 }
                 // The four bytes come out in host byte order, which is little-endian on usual
                 // Windows hardware.
-                i = System.BitConverter.GetBytes(j);
-                return i;
+                result = System.BitConverter.GetBytes(checksum);
+                return result;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public static byte[] ComputeTextChecksum(string e)
+            public static byte[] ComputeTextChecksum(string text)
             {
                 // Encodes with ASCII, so every non-ASCII character becomes '?' before hashing.
                 // Strings that differ only in such characters give the same checksum.
-                return ComputeChecksum(System.Text.Encoding.ASCII.GetBytes(e));
+                return ComputeChecksum(System.Text.Encoding.ASCII.GetBytes(text));
             }
         }
     }

@@ -26,9 +26,9 @@ namespace Licensing2
             /// Takes a stored key value, as RestoreKey reads it.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void Initialize(object e)
+            public void Initialize(object value)
             {
-                RestoreKey((string)e);
+                RestoreKey((string)value);
             }
 
             public int Length

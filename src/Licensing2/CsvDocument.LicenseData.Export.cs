@@ -162,17 +162,17 @@ namespace Licensing2
 			/// Serializes an already built context without touching this instance's fields.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public static byte[] ExportFromWriter(CsvDocument.EncryptionContext e)
+			public static byte[] ExportFromWriter(CsvDocument.EncryptionContext context)
 			{
 				MemoryStream memoryStream = new MemoryStream();
 				StreamWriter streamWriter = new StreamWriter(memoryStream);
-				e.WriteTo(streamWriter);
+				context.WriteTo(streamWriter);
 				CsvDocument document = new CsvDocument();
 				return (byte[])ReadStream(document, memoryStream, true);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void SaveToFile(string e)
+			public void SaveToFile(string path)
 			{
 				// The file holds the section wrapped with the checksum; it is not encrypted, even
 				// when encryption is enabled.
@@ -180,17 +180,17 @@ namespace Licensing2
 				array = EncodeBytes(array);
 				// FileMode.Create replaces an existing file, so a failed write can leave the old
 				// license lost.
-				FileStream fileStream = new FileStream(e, FileMode.Create, FileAccess.ReadWrite);
+				FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
 				fileStream.Write(array, 0, array.Length);
 				fileStream.Close();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public byte[] EncodeBytes(byte[] e)
+			public byte[] EncodeBytes(byte[] data)
 			{
 				CsvDocument.EncryptionContext context = new CsvDocument.EncryptionContext();
 				CsvDocument.FieldEntry entry = new CsvDocument.FieldEntry(StringTable.Messages.GetString(21996));
-				entry.SetValue(StringTable.Messages.GetString(22044), (string)BytesToText(e), "");
+				entry.SetValue(StringTable.Messages.GetString(22044), (string)BytesToText(data), "");
 				// The checksum is written as given; it is not computed here from the wrapped
 				// bytes.
 				entry.SetValue(StringTable.Messages.GetString(22074), (string)BytesToText(Checksum), "");

@@ -246,9 +246,9 @@ namespace Licensing2 {
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)]
-      public void Encode(byte[] e) {
+      public void Decode(byte[] data) {
         MemoryStream input = new MemoryStream();
-        input.Write(e, 0, e.Length);
+        input.Write(data, 0, data.Length);
 
         CsvDocument document = new CsvDocument();
         // The transform result is cast straight to byte[]. Any other result type throws here.
@@ -261,7 +261,7 @@ namespace Licensing2 {
         output.Write(decoded, 0, decoded.Length);
         output.Position = 0L;
 
-        CsvDocument.EncryptionContext context = new CsvDocument.EncryptionContext((Stream)output);
+        CsvDocument.EncryptionContext context = new CsvDocument.EncryptionContext(output);
         output.Close();
 
         ReadLicense(context);

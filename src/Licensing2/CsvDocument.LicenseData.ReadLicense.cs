@@ -11,13 +11,13 @@ namespace Licensing2
 			/// a caller.
 			/// </summary>
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-			public void ReadLicense(CsvDocument.EncryptionContext e)
+			public void ReadLicense(CsvDocument.EncryptionContext context)
 			{
 				// This first entry serves every read down to the attribute list. The entry
 				// variable is replaced twice later, so each read is bound to whichever entry was
 				// loaded last. Moving a read across those lines changes which section it comes
 				// from.
-				CsvDocument.FieldEntry entry = ((CsvDocument.LicenseSource)GetDocument(e)).ReadEntry(StringTable.Messages.GetString(22264));
+				CsvDocument.FieldEntry entry = ((CsvDocument.LicenseSource)GetDocument(context)).ReadEntry(StringTable.Messages.GetString(22264));
 				// This read has no try block. Any exception here, or at any other unguarded read
 				// below, leaves the method at once. Fields not yet reached keep whatever values
 				// they held before the call.
@@ -617,7 +617,7 @@ namespace Licensing2
 				Feature34 = ToBoolean(ReadValue(entry, StringTable.Messages.GetString(26692)));
 				// From here on, reads come from the second entry. The first entry is no longer
 				// consulted.
-				entry = (CsvDocument.FieldEntry)FindEntry(GetDocument(e), StringTable.Messages.GetString(26756));
+				entry = (CsvDocument.FieldEntry)FindEntry(GetDocument(context), StringTable.Messages.GetString(26756));
 				try
 				{
 					if (ReadValue(entry, StringTable.Messages.GetString(26786)) != null)
@@ -1060,7 +1060,7 @@ namespace Licensing2
 				}
 				// The third entry is fetched through e.GetDocument() rather than GetDocument(e).
 				// Every read after this comes from that entry.
-				entry = (CsvDocument.FieldEntry)FindEntry(e.GetDocument(), StringTable.Messages.GetString(30902));
+				entry = (CsvDocument.FieldEntry)FindEntry(context.GetDocument(), StringTable.Messages.GetString(30902));
 				Setting9 = (string)ReadValue(entry, StringTable.Messages.GetString(30920));
 				// Edition has two different fallback strings. One is used when the value is null,
 				// the other when the read throws.
