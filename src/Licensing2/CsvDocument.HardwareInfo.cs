@@ -1,10 +1,5 @@
 using System;
 using System.Management;
-using System.Resources;
-using System.Text;
-using System.Runtime;
-using System.Windows.Forms;
-using System.Security.Cryptography;
 using System.IO;
 using System.Runtime.CompilerServices;
 

@@ -1,17 +1,12 @@
-#region Project References
 using System;
 using System.Text;
-using System.Reflection.Emit;
 using System.Security.Cryptography;
 using System.Runtime.CompilerServices;
-#endregion
 
 namespace Licensing2
 {
-    // [ Internal Sealed Class ]
     internal sealed partial class CsvDocument
     {
-        // [ Internal Sealed Class ]
         internal sealed partial class LicenseData
         {
             /// <summary>
@@ -23,7 +18,7 @@ namespace Licensing2
             {
                 // The context returned to the caller. Three sections are added to it, in the same
                 // order as the AddSection calls below.
-                CsvDocument.EncryptionContext methodDefinition = new EncryptionContext();
+                CsvDocument.EncryptionContext report = new EncryptionContext();
                 // The first section. Each row goes in as label, value and an empty third column.
                 // Every member read below with ToString() must be non-null, or the call throws
                 // before any section is added.
@@ -31,8 +26,8 @@ namespace Licensing2
                 string cipherHex = "";
 
                 int idx = 0;
-                System.Collections.IDictionaryEnumerator enm;
-                string[] quick = new string[5]; string docFile = "";
+                System.Collections.IDictionaryEnumerator enumerator;
+                string[] parts = new string[5]; string attributeText = "";
 
                 titleModel.AddField(StringTable.Messages.GetString(14822), Value01.ToString(), "");
                 titleModel.AddField(StringTable.Messages.GetString(14884), Value02.ToString(), "");
@@ -125,33 +120,33 @@ namespace Licensing2
                 titleModel.AddField(StringTable.Messages.GetString(17524), Value41.ToString(), "");
 
                 // Cleared before use, so the attribute text starts empty on every call.
-                docFile = "";
-                enm = Attributes.GetEnumerator();
+                attributeText = "";
+                enumerator = Attributes.GetEnumerator();
 
                 // Rows follow the enumerator's order over Attributes. With no attributes, the loop
                 // never runs and the row below gets an empty value.
-                while (enm.MoveNext() == true)
+                while (enumerator.MoveNext() == true)
                 {
-                    quick[0] = docFile;
+                    parts[0] = attributeText;
                     // Each pass adds the previous text, the key, a separator, the value and a
                     // terminator. The key and the value each get two replacements before they are
                     // joined, so the separator and terminator added here are not changed by those
                     // replacements.
-                    quick[1] = enm.Key.ToString().Replace(StringTable.Messages.GetString(17552), StringTable.Messages.GetString(17558)).Replace(StringTable.Messages.GetString(17574), StringTable.Messages.GetString(17580));
-                    quick[2] = StringTable.Messages.GetString(17596);
-                    quick[3] = enm.Value.ToString().Replace(StringTable.Messages.GetString(17602), StringTable.Messages.GetString(17608)).Replace(StringTable.Messages.GetString(17624), StringTable.Messages.GetString(17630));
-                    quick[4] = StringTable.Messages.GetString(17646);
-                    docFile = string.Concat(quick);
+                    parts[1] = enumerator.Key.ToString().Replace(StringTable.Messages.GetString(17552), StringTable.Messages.GetString(17558)).Replace(StringTable.Messages.GetString(17574), StringTable.Messages.GetString(17580));
+                    parts[2] = StringTable.Messages.GetString(17596);
+                    parts[3] = enumerator.Value.ToString().Replace(StringTable.Messages.GetString(17602), StringTable.Messages.GetString(17608)).Replace(StringTable.Messages.GetString(17624), StringTable.Messages.GetString(17630));
+                    parts[4] = StringTable.Messages.GetString(17646);
+                    attributeText = string.Concat(parts);
                 };
 
                 // This replacement runs on the whole joined text, separators and terminators
                 // included. Moving it inside the loop would change which characters it reaches.
-                docFile = docFile.Replace(StringTable.Messages.GetString(17652), StringTable.Messages.GetString(17658));
-                titleModel.AddField(StringTable.Messages.GetString(17664), docFile, "");
+                attributeText = attributeText.Replace(StringTable.Messages.GetString(17652), StringTable.Messages.GetString(17658));
+                titleModel.AddField(StringTable.Messages.GetString(17664), attributeText, "");
                 titleModel.AddField(StringTable.Messages.GetString(17722), Value42.ToString(), "");
                 // The finished first section is added before titleModel is pointed at a new entry.
                 // Reassigning it first would lose these rows.
-                AddSection(GetSections(methodDefinition), titleModel);
+                AddSection(GetSections(report), titleModel);
 
                 // The second section starts empty. Rows from the first section do not carry over.
                 titleModel = new FieldEntry(StringTable.Messages.GetString(17786));
@@ -201,7 +196,7 @@ namespace Licensing2
                 titleModel.AddField(StringTable.Messages.GetString(19930), IsActivated.ToString(), "");
                 // CreatedOn is joined the same way: year, month and day with no separator.
                 titleModel.AddField(StringTable.Messages.GetString(19994), CreatedOn.Year.ToString(StringTable.Messages.GetString(20044)) + CreatedOn.Month.ToString(StringTable.Messages.GetString(20052)) + CreatedOn.Day.ToString(StringTable.Messages.GetString(20060)), "");
-                AddSection(GetSections(methodDefinition), titleModel);
+                AddSection(GetSections(report), titleModel);
 
                 // The third and last section.
                 titleModel = new FieldEntry(StringTable.Messages.GetString(20068));
@@ -221,9 +216,9 @@ namespace Licensing2
                 titleModel.AddField(StringTable.Messages.GetString(20654), Edition.ToString(), "");
                 // The last section is added here, and the context is then returned with all three
                 // sections in order.
-                AddSection(GetSections(methodDefinition), titleModel);
+                AddSection(GetSections(report), titleModel);
 
-                return  methodDefinition;
+                return  report;
             }
         }
     }
