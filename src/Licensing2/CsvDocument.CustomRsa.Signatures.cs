@@ -39,7 +39,7 @@ namespace Licensing2
 
 				byte[]	block = new	byte[keySize];
 				block[0] = 0;
-				block[1] = 1;
+				block[1] = FormatOne;
 				for (int index = 0; index < padLength; index++)
 				{
 					block[index + 2] = 255;
@@ -89,7 +89,7 @@ namespace Licensing2
 				byte[]	block = EncryptRaw(signature);
 				if (block[0] != 0)
 					return	false;
-				if (block[1] != 1)
+				if (block[1] != FormatOne)
 					return	false;
 
 				int	blockLength = block.Length;

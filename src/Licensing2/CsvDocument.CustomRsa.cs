@@ -165,7 +165,7 @@ namespace Licensing2
                 }
                 byte[] block = new byte[keySize];
                 block[0] = 0;
-                block[1] = 2;
+                block[1] = FormatTwo;
                 byte[] padding = new byte[padLength];
                 using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
                 {
@@ -195,7 +195,7 @@ namespace Licensing2
                     throw new ArgumentException(StringTable.Messages.GetString(10560));
                 }
                 byte[] block = DecryptRaw(rgb);
-                if (block[0] != 0 || block[1] != 2)
+                if (block[0] != 0 || block[1] != FormatTwo)
                 {
                     throw new ArgumentException(StringTable.Messages.GetString(10630));
                 }
